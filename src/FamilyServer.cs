@@ -3,7 +3,6 @@ using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
 using System.Collections.Generic;
-using CoopRankInfoProto;
 
 /// <summary>
 /// F服务器及监听端口管理

@@ -1,5 +1,3 @@
-using mymath;
-using mymessage.gametask;
 using UnityEngine;
 
 /*  

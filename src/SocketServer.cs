@@ -282,7 +282,7 @@ public class SocketServer : MonoBehaviour
         }
     }
 
-    public void SendData<T>(T t, uint mainId, uint assistantID, uint HandleCode)
+    public void SendData<T>(T t, uint mainId, uint assistantID, uint HandleCode = 0)
         where T : struct
     {
         byte[] mainMsg = DataParse.StructToBytes(t);

@@ -2,11 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
 
-using CCC.Messages;
-using CCC.Messages.Native;
-using CCC.ResourceSystem;
-using CCC.Unility;
-using CCC.WebEncypt;
 
 using ICSharpCode.SharpZipLib.BZip2;
 using ICSharpCode.SharpZipLib.Zip;

@@ -1,4 +1,3 @@
-using ICSharpCode.SharpZipLib.Zlib;
 using System.Runtime.InteropServices;
 using LitJson;
 using UnityEngine;

@@ -1,0 +1,58 @@
+// Stands in for NGUI's EventDelegate (the callback lists of buttons, toggles, inputs and tweens)
+// and NGUIDebug (NGUI's on-screen log, here written to Debug.Log).
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EventDelegate
+{
+    public delegate void Callback();
+
+    Callback mCallback;
+
+    public EventDelegate(Callback call) { mCallback = call; }
+
+    public bool Execute()
+    {
+        if (mCallback == null) return false;
+        mCallback();
+        return true;
+    }
+
+    public override bool Equals(object obj) =>
+        obj is Callback c ? mCallback == c : obj is EventDelegate d && mCallback == d.mCallback;
+
+    public override int GetHashCode() => mCallback == null ? 0 : mCallback.GetHashCode();
+
+    /// <summary>Runs every delegate of the list; a callback may change the list while it runs.</summary>
+    public static void Execute(List<EventDelegate> list)
+    {
+        if (list == null) return;
+        for (int i = 0; i < list.Count; ++i) list[i]?.Execute();
+    }
+
+    /// <summary>Clears the list, then adds the callback.</summary>
+    public static EventDelegate Set(List<EventDelegate> list, Callback callback)
+    {
+        if (list == null) return null;
+        list.Clear();
+        var del = new EventDelegate(callback);
+        list.Add(del);
+        return del;
+    }
+
+    /// <summary>Adds the callback unless the list already holds it.</summary>
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
+    {
+        if (list == null) return null;
+        foreach (EventDelegate d in list)
+            if (d != null && d.Equals(callback)) return d;
+        var del = new EventDelegate(callback);
+        list.Add(del);
+        return del;
+    }
+}
+
+public static class NGUIDebug
+{
+    public static void Log(params object[] objs) => Debug.Log(string.Join(", ", objs));
+}
