@@ -40,14 +40,14 @@ public class UpdateInstall
                 while ((theEntry = s.GetNextEntry()) != null)
                 {
                     string directoryName = Path.GetDirectoryName(InstallDiretory);
-                    string baseDirectory = directoryName + "\\";
+                    string baseDirectory = directoryName + "/";
                     string folderName = Path.GetDirectoryName(theEntry.Name);
                     string fileName = Path.GetFileName(theEntry.Name);
                     folderName = folderName.Replace(":", "$");
-                    directoryName = directoryName + "\\" + folderName;
+                    directoryName = directoryName + "/" + folderName;
 
                     if (!IsInsideDirectory(directoryName, baseDirectory) ||
-                        (fileName != String.Empty && !IsInsideDirectory(directoryName + "\\" + fileName, baseDirectory)))
+                        (fileName != String.Empty && !IsInsideDirectory(directoryName + "/" + fileName, baseDirectory)))
                     {
                         throw new IOException("Zip entry is outside the install directory: " + theEntry.Name);
                     }
@@ -56,7 +56,7 @@ public class UpdateInstall
                     Directory.CreateDirectory(directoryName);
                     if (fileName != String.Empty)
                     {
-                        using (FileStream streamWriter = File.Create(directoryName + "\\" + fileName))
+                        using (FileStream streamWriter = File.Create(directoryName + "/" + fileName))
                         {
 
                             int size = 2048;

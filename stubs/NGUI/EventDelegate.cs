@@ -1,20 +1,29 @@
 // Stands in for NGUI's EventDelegate (the callback lists of buttons, toggles, inputs and tweens)
 // and NGUIDebug (NGUI's on-screen log, here written to Debug.Log).
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
+
+    // What a prefab wires (a view's "UIButton.onClick=@Script.Method"): a script and a method name.
+    public MonoBehaviour target;
+    public string methodName;
 
     Callback mCallback;
 
     public EventDelegate(Callback call) { mCallback = call; }
 
+    public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
+
     public bool Execute()
     {
-        if (mCallback == null) return false;
-        mCallback();
+        Callback call = mCallback ?? (target != null ? (Callback)Delegate.CreateDelegate(typeof(Callback), target, methodName) : null);
+        if (call == null) return false;
+        call();
         return true;
     }
 

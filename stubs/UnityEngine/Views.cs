@@ -121,6 +121,7 @@ namespace UnityEngine
                 for (var t = c.GetType(); t != null; t = t.BaseType)
                 {
                     var f = t.GetField(member, bf | BindingFlags.DeclaredOnly);
+                    if (f != null && value.StartsWith("@")) { AddCall(c, f, value.Substring(1), source); return; }
                     if (f != null) { f.SetValue(c, Parse(value, f.FieldType)); return; }
                     var p = t.GetProperty(member, bf | BindingFlags.DeclaredOnly);
                     if (p != null && p.CanWrite) { p.SetValue(c, Parse(value, p.PropertyType)); return; }
@@ -128,6 +129,22 @@ namespace UnityEngine
                 Debug.LogError(source + ": " + c.GetType().Name + " has no field '" + member + "'");
             }
             catch (Exception e) { Debug.LogError(source + ": cannot set " + c.GetType().Name + "." + member + "=" + value + ": " + (e.InnerException ?? e).Message); }
+        }
+
+        // "@Script.Method": a call the prefab wires to a script of the view (NGUI's serialized
+        // EventDelegate: target + method name), added to a list field such as UIButton.onClick.
+        static void AddCall(Component c, FieldInfo f, string spec, string source)
+        {
+            int dot = spec.LastIndexOf('.');
+            Component target = null;
+            for (var t = c.transform; t != null && target == null; t = t.parentT)
+                target = t.m_GameObject.comps.FirstOrDefault(x => x.GetType().Name == spec.Substring(0, dot));
+            var et = f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
+            var ctor = et.GetConstructors().FirstOrDefault(k => k.GetParameters().Select(p => p.ParameterType).SequenceEqual(new[] { typeof(MonoBehaviour), typeof(string) }));
+            if (target == null || ctor == null) { Debug.LogError(source + ": cannot wire '" + spec + "' on " + c.name); return; }
+            var call = ctor.Invoke(new object[] { target, spec.Substring(dot + 1) });
+            if (f.FieldType == et) f.SetValue(c, call);
+            else ((IList)(f.GetValue(c) ?? Activator.CreateInstance(f.FieldType))).Add(call);
         }
 
         internal static bool ParseBool(string s) => s.Trim().ToLowerInvariant() is "true" or "1" or "on" or "yes";

@@ -1,0 +1,71 @@
+// The stand-in server's data: accounts, games, rooms and settings, read from data.json and then
+// kept (and changed) in memory only.
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace StandIn
+{
+    public class Account
+    {
+        public int Id;
+        public string Name;
+        public string Password;         //the seed's plain password; registered accounts keep only the hash
+        public string PasswordMd5;
+        public string Nick;
+        public bool Boy = true;
+        public int Money;
+        public int Bank;
+        public int Treasure;
+        public string BankPassword = "888888";
+        public int Vip;
+        public int Master;
+        public int Agency;
+        public Dictionary<int, int> Props = new Dictionary<int, int>();
+    }
+
+    public class Game
+    {
+        public uint Id;
+        public string Name;
+        public uint Sort;
+        public uint Version;
+    }
+
+    public class Room
+    {
+        public uint Id;
+        public uint Game;
+        public string Name;
+        public int Level = 1;
+        public uint Desks = 10;
+        public uint People = 6;
+        public uint Rule;
+        public int LessMoney;
+        public int MaxMoney;
+        public uint Port;       //offset from the port base
+    }
+
+    public class Data
+    {
+        public int PortBase = 7100;
+        public string Serial = "BRITETRO.0.0";
+        public string DataVersion = "1";
+        public string Treaty = "";
+        public int RegisterMoney = 1000;
+        public List<int> Agencies = new List<int>();
+        public List<Account> Accounts = new List<Account>();
+        public List<Game> Games = new List<Game>();
+        public List<Room> Rooms = new List<Room>();
+
+        public static Data Load(string file)
+        {
+            Data data = JsonSerializer.Deserialize<Data>(File.ReadAllText(file), new JsonSerializerOptions { IncludeFields = true, PropertyNameCaseInsensitive = true, ReadCommentHandling = JsonCommentHandling.Skip });
+            foreach (Account account in data.Accounts)
+            {
+                account.PasswordMd5 = StandInServer.Md5(account.Password);
+            }
+            return data;
+        }
+    }
+}
