@@ -59,7 +59,7 @@ namespace StandIn
                 case "/config/ConfigData.zip": return ConfigZip();
                 case "/service/Treaty.britetro": return Json("1000", "ok", Data.Treaty);
             }
-            return null;
+            return HallRoute(path, query);
         }
 
         static byte[] Json(string code, string msg, object data)

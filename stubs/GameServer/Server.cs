@@ -167,14 +167,6 @@ namespace StandIn
             }
         }
 
-        void Disconnected(Client client)
-        {
-        }
-
-        void HandleW(Client client, NetMessageHead head, byte[] body)
-        {
-        }
-
         IEnumerable<Client> ZClients { get { return clients.Where(c => c.Kind == Kind.Z && c.User != null); } }
 
         /// <summary>Operator console: pushes that only a person at the server can trigger.</summary>
@@ -189,7 +181,7 @@ namespace StandIn
                     case "users":
                         return string.Join("\n", ZClients.Select(c => c.User.Name + " " + c.User.Id + " money " + c.User.Money + " bank " + c.User.Bank + " yuanbao " + c.User.Treasure));
                     default:
-                        return "commands: users, quit";
+                        return HallCommand(words[0], words.Length > 1 ? words[1] : "") ?? "commands: users, quit";
                 }
             }
         }

@@ -27,35 +27,15 @@ namespace StandIn
 
         void HandleZUser(Client client, NetMessageHead head, byte[] body)
         {
-            Account user = client.User;
-            switch (head.dwMainID)
+            if (head.dwMainID == 16777224 && head.dwAssistantID == 1)      //levels
             {
-                case 113:       //gift coins
-                    client.SendStruct(113, 3, new MSG_S_GET_GIVE_MOENY_INFO { iUserID = user.Id });
-                    break;
-                case 140:       //the props in the bag: one message a prop
-                    if (head.dwAssistantID == 1)
-                        foreach (KeyValuePair<int, int> prop in user.Props) client.SendStruct(140, 1, PropOf(user, prop.Key));
-                    break;
-                case 16777224:  //levels
-                    if (head.dwAssistantID == 1)
-                    {
-                        client.Send(16777224, 2, 0, Join(Count(3), DataParse.StructToBytes(new MSG_LEVEL_ITEM { iLevel = 1, iMaxExpVal = 100 }),
-                            DataParse.StructToBytes(new MSG_LEVEL_ITEM { iLevel = 2, iMaxExpVal = 300 }), DataParse.StructToBytes(new MSG_LEVEL_ITEM { iLevel = 3, iMaxExpVal = 600 })));
-                        client.Send(16777224, 3, 0, Join(Count(1), DataParse.StructToBytes(new MSG_LEVEL_REWARDITEM { iLevel = 2, iRewardType = REWARD_LEVELCONFIG.REWARD_TYPE_CURRENCY, iRewardCount = 100 })));
-                    }
-                    break;
-                case 16777225:  //VIP
-                    if (head.dwAssistantID == 18) client.SendStruct(16777225, 19, VipInfo(user));
-                    break;
-                case 16777266:  //settlement of a game cut off by a disconnect: none here
-                    client.Send(16777266, 1, 1);
-                    break;
-                case 16777223:  //prize wheel: not shown
-                    if (head.dwAssistantID == 80) client.SendStruct(16777223, 80, new MSG_S_DW_ROULETTE_INFO());
-                    break;
-                case 117:       //honour board: two records a message
-                    break;
+                client.Send(16777224, 2, 0, Join(Count(3), DataParse.StructToBytes(new MSG_LEVEL_ITEM { iLevel = 1, iMaxExpVal = 100 }),
+                    DataParse.StructToBytes(new MSG_LEVEL_ITEM { iLevel = 2, iMaxExpVal = 300 }), DataParse.StructToBytes(new MSG_LEVEL_ITEM { iLevel = 3, iMaxExpVal = 600 })));
+                client.Send(16777224, 3, 0, Join(Count(1), DataParse.StructToBytes(new MSG_LEVEL_REWARDITEM { iLevel = 2, iRewardType = REWARD_LEVELCONFIG.REWARD_TYPE_CURRENCY, iRewardCount = 100 })));
+            }
+            else if (!HandleZHall(client, head, body) && !HandleZMoney(client, head, body))
+            {
+                System.Console.Error.WriteLine("server: Z " + head.dwMainID + "/" + head.dwAssistantID + " not handled");
             }
         }
 
@@ -167,16 +147,5 @@ namespace StandIn
             };
         }
         #endregion
-
-        MSG_PROP_S_GETPROP PropOf(Account user, int propID)
-        {
-            string name = propID == 1 ? "大喇叭" : propID == 2 ? "小喇叭" : "超级喇叭";
-            return new MSG_PROP_S_GETPROP { dwUserID = user.Id, nPropID = propID, nHoldCount = user.Props[propID], szPropName = Bytes(name, 50) };
-        }
-
-        MSG_S_REFRASH_VIP_INFO_RSP VipInfo(Account user)
-        {
-            return new MSG_S_REFRASH_VIP_INFO_RSP { iUserID = user.Id, iVipLevel = user.Vip, iNexVipLevel = user.Vip + 1, iNextLevelTreasure = 100 * (user.Vip + 1) };
-        }
     }
 }

@@ -22,6 +22,7 @@ public sealed class HallRun : IDisposable
     public readonly StandInServer Server;
     public readonly string Install;
     readonly Process client;
+    readonly bool ownsServer;
     readonly List<string> output = new List<string>();
     readonly List<string> log = new List<string>();
     int mark;
@@ -32,28 +33,49 @@ public sealed class HallRun : IDisposable
         Server = new StandInServer(Path.Combine(AppContext.BaseDirectory, "data.json"), portBase);
         data?.Invoke(Server.Data);
         Server.Start();
-        Install = Path.Combine(Path.GetTempPath(), "hall-" + Guid.NewGuid().ToString("N"));
-        CopyDirectory(Path.Combine(Root, "install"), Install);
+        ownsServer = true;
+        Install = Prepare(install);
+        client = Launch(Install);
+    }
+
+    /// <summary>A second client, on its own install copy, against the server of another run.</summary>
+    public HallRun(HallRun other, Action<string> install = null)
+    {
+        Server = other.Server;
+        Install = Prepare(install);
+        client = Launch(Install);
+    }
+
+    string Prepare(Action<string> install)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "hall-" + Guid.NewGuid().ToString("N"));
+        CopyDirectory(Path.Combine(Root, "install"), dir);
         foreach (string file in new[] { "Config/server.xml", "area.xml" })
         {
-            string path = Path.Combine(Install, file);
-            File.WriteAllText(path, Regex.Replace(File.ReadAllText(path), @"\b71(\d\d)\b", m => (portBase + int.Parse(m.Groups[1].Value)).ToString()));
+            string path = Path.Combine(dir, file);
+            File.WriteAllText(path, Regex.Replace(File.ReadAllText(path), @"\b71(\d\d)\b", m => (Server.PortBase + int.Parse(m.Groups[1].Value)).ToString()));
         }
-        File.WriteAllText(Path.Combine(Install, "websitenew.xml"), Server.WebsiteConfig());
-        install?.Invoke(Install);
-        ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "start.dll") + "\" \"" + Install + "\"")
+        File.WriteAllText(Path.Combine(dir, "websitenew.xml"), Server.WebsiteConfig());
+        install?.Invoke(dir);
+        return dir;
+    }
+
+    Process Launch(string dir)
+    {
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "start.dll") + "\" \"" + dir + "\"")
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,
             RedirectStandardError = true,
             UseShellExecute = false,
         };
-        client = Process.Start(start);
-        client.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Add(e.Data); };
-        client.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (log) log.Add(e.Data); };
-        client.BeginOutputReadLine();
-        client.BeginErrorReadLine();
-        Do("watch Obj_NoteMsg/Lbl_Msg");
+        Process process = Process.Start(start);
+        process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Add(e.Data); };
+        process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (log) log.Add(e.Data); };
+        process.BeginOutputReadLine();
+        process.BeginErrorReadLine();
+        process.StandardInput.WriteLine("watch Obj_NoteMsg/Lbl_Msg");
+        return process;
     }
 
     public void Do(string command)
@@ -145,7 +167,7 @@ public sealed class HallRun : IDisposable
     public void Dispose()
     {
         try { if (!client.HasExited) client.Kill(true); } catch (Exception) { }
-        Server.Stop();
+        if (ownsServer) Server.Stop();
         try { Directory.Delete(Install, true); } catch (Exception) { }
     }
 
