@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -37,23 +38,40 @@ public class HallUIManager : MonoBehaviour
     /// </summary>
     public void ShowGameList()
     {
-        // TODO
+        ShowPanel(UIGameManager.gameObject);
+        UIGameManager.ShowInfo();
     }
 
     /// <summary>
-    /// 显示房间列表
+    /// 显示当前游戏的房间列表，离开房间时断开房间服务器
     /// </summary>
     public void ShowRoomList()
     {
-        // TODO
+        if (NetWServer.Instance.WServerSocket.IsConnect)
+        {
+            NetWServer.Instance.WServerSocket.CloseSocket(true);
+        }
+        ShowPanel(UIRoomManager.gameObject);
+        UIRoomManager.ShowInfo();
     }
 
     /// <summary>
-    /// 显示桌子列表
+    /// 显示当前房间的桌子列表
     /// </summary>
     public void ShowDeskList()
     {
-        // TODO
+        ShowPanel(UIDeskManager.gameObject);
+        UIDeskManager.ShowInfo();
+    }
+
+    /// <summary>
+    /// 游戏列表、房间列表、桌子列表同时只显示一个
+    /// </summary>
+    void ShowPanel(GameObject panel)
+    {
+        UIGameManager.gameObject.SetActive(panel == UIGameManager.gameObject);
+        UIRoomManager.gameObject.SetActive(panel == UIRoomManager.gameObject);
+        UIDeskManager.gameObject.SetActive(panel == UIDeskManager.gameObject);
     }
 
     /// <summary>
@@ -73,21 +91,57 @@ public class HallUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// 游戏是否需要更新
+    /// 游戏是否需要下载或更新：没有安装，或者本地版本（主版本.次版本）低于房间的版本（高16位主版本，低16位次版本）
     /// </summary>
     public bool CheckIsNeedUpdateGame(uint gameID, uint serverVersion)
     {
-        // TODO
-        return false;
+        if (DownLoadDoneList.Contains(gameID))
+        {
+            return false;
+        }
+        if (!File.Exists(CommonManager.GetHallDirectory() + gameID + "/" + gameID + ".exe"))
+        {
+            return true;
+        }
+        string[] localVersion = CommonManager.GetLocalGameVersion(gameID).Split('.');
+        return (uint.Parse(localVersion[0]) << 16 | uint.Parse(localVersion[1])) < serverVersion;
     }
 
     /// <summary>
-    /// 下载游戏
+    /// 从更新地址下载游戏的整包，解压安装到游戏目录，然后打开房间列表
     /// </summary>
     public IEnumerator DownLoadGame(uint gameID, string localVersion)
     {
-        // TODO
-        yield break;
+        WWWDownLoader loader = new WWWDownLoader();
+        loader.IsNewInstall = !Directory.Exists(CommonManager.GetHallDirectory() + gameID);
+        string url = CommonManager.TrimByteString(CommonManager.ByteArrayToString(NetBServer.Instance.BCenterMsg.m_strDownLoadUpdatepADDR)) + "/" + gameID + ".zip?ver=" + localVersion;
+        loader.www = new WWW(url);
+        DicWWWDownLoader[gameID] = loader;
+        yield return loader.www;
+
+        if (!string.IsNullOrEmpty(loader.www.error))
+        {
+            Debug.LogError("下载游戏出错 url:" + url + " error:" + loader.www.error);
+            DicWWWDownLoader.Remove(gameID);
+            Loading.Instance.ShowNoteMsg("下载游戏失败，请您检查网络是否连接！");
+            yield break;
+        }
+
+        //安装
+        loader.CurrentState = DownLoadState.DLS_Install;
+        yield return new WaitForEndOfFrame();
+        string zipFile = CommonManager.GetHallDirectory() + gameID + ".zip";
+        File.WriteAllBytes(zipFile, loader.www.bytes);
+        UpdateInstall.InstallDiretory = CommonManager.GetHallDirectory() + gameID + "/";
+        new UpdateInstall(zipFile).Install();
+
+        DownLoadDoneList.Add(gameID);
+        DicWWWDownLoader.Remove(gameID);
+        UIGameManager.DownLoadComplete(gameID);
+        if (HallManager.CurrentGameID == gameID)
+        {
+            ShowRoomList();
+        }
     }
     #endregion
 }

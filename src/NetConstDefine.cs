@@ -201,11 +201,12 @@ public enum eMoneyType
 }
 
 /// <summary>
-/// 下载状态（Downloader.CurrentState，下载完成时为 1）
+/// 下载状态（Downloader.CurrentState，下载完成、安装时为 1）
 /// </summary>
 public static class DownLoadState
 {
     public const int DLS_Downloding = 0;
+    public const int DLS_Install = 1;
 }
 
 /// <summary>

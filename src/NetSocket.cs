@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using UnityEngine;
 
 /// <summary>
@@ -67,6 +68,8 @@ public class NetSocket
         ClientSocket = socket;
         try
         {
+            //连接结果总在之后的帧里处理，同时测试的几个连接都先发出去
+            await Task.Yield();
             await socket.ConnectAsync(ip, port);
         }
         catch (Exception ex)
@@ -200,6 +203,14 @@ public class NetSocket
     public void SendData(int mainID, int assistantID, uint handleCode)
     {
         Send(new byte[0], mainID, assistantID, handleCode);
+    }
+
+    /// <summary>
+    /// 只有消息头（handle code 写成 int 的调用，否则会当成带一个 int 的结构体发送）
+    /// </summary>
+    public void SendData(int mainID, int assistantID, int handleCode)
+    {
+        Send(new byte[0], mainID, assistantID, (uint)handleCode);
     }
 
     public void SendData(byte[] data, int mainID, int assistantID)

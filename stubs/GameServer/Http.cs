@@ -7,6 +7,7 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 namespace StandIn
@@ -47,7 +48,16 @@ namespace StandIn
             }
             context.Response.StatusCode = reply == null ? 404 : 200;
             reply = reply ?? Encoding.UTF8.GetBytes("not found");
-            context.Response.OutputStream.Write(reply, 0, reply.Length);
+            context.Response.ContentLength64 = reply.Length;
+            //a game package comes in ten parts over a second or two, as a download does
+            int parts = path.StartsWith("/update/") ? 10 : 1;
+            for (int i = 0; i < parts; i++)
+            {
+                int from = reply.Length * i / parts, to = reply.Length * (i + 1) / parts;
+                context.Response.OutputStream.Write(reply, from, to - from);
+                context.Response.OutputStream.Flush();
+                if (parts > 1) System.Threading.Thread.Sleep(150);
+            }
             context.Response.Close();
         }
 
@@ -59,6 +69,8 @@ namespace StandIn
                 case "/config/ConfigData.zip": return ConfigZip();
                 case "/service/Treaty.britetro": return Json("1000", "ok", Data.Treaty);
             }
+            Match game = Regex.Match(path, @"^/update/(\d+)\.zip$");
+            if (game.Success && Data.Games.Exists(g => g.Id.ToString() == game.Groups[1].Value)) return GameZip(game.Groups[1].Value);
             return HallRoute(path, query);
         }
 
@@ -86,12 +98,23 @@ namespace StandIn
 
         byte[] ConfigZip()
         {
+            return Zip("websitenew.xml", WebsiteConfig());
+        }
+
+        /// <summary>A game's full package: its program (the stand-in game of stubs/Launched).</summary>
+        static byte[] GameZip(string id)
+        {
+            return Zip(id + ".exe", "#!/bin/sh\nexec dotnet \"${HALL_LAUNCHED:-$(dirname \"$0\")/../../stubs/Launched/bin/Launched.dll}\" game \"$@\"\n");
+        }
+
+        static byte[] Zip(string name, string content)
+        {
             MemoryStream stream = new MemoryStream();
             using (ZipArchive zip = new ZipArchive(stream, ZipArchiveMode.Create, true))
             {
-                using (StreamWriter writer = new StreamWriter(zip.CreateEntry("websitenew.xml").Open()))
+                using (StreamWriter writer = new StreamWriter(zip.CreateEntry(name).Open()))
                 {
-                    writer.Write(WebsiteConfig());
+                    writer.Write(content);
                 }
             }
             return stream.ToArray();

@@ -37,24 +37,29 @@ namespace UnityEngine
         bool Loops => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong;
 
         public bool Play() => m_Clip is not null && Play(m_Clip.name);
-        public bool Play(string animation) { end = Loops ? double.MaxValue : Player.now + Length(animation); return true; }
+        public bool Play(string animation) { playing = animation; end = Loops ? double.MaxValue : Player.now + Length(animation); return true; }
         public AnimationState PlayQueued(string animation)
         {
             float len = Length(animation);
+            playing = animation;
             end = Loops ? double.MaxValue : Math.Max(end, Player.now) + len;
             return new AnimationState { name = animation, length = len };
         }
         public void Stop() => end = 0;
+        string playing;
+        public override string ShowState() => isPlaying ? "playing " + playing : null;
     }
 
     public sealed class AudioClip : Object { }
 
     public sealed class AudioSource : Behaviour
     {
-        public AudioClip clip;
+        [SerializeField] AudioClip m_Clip;
         public float volume = 1f;
         public bool loop, mute;
         bool playing;
+
+        public AudioClip clip { get => m_Clip; set { if (!ReferenceEquals(value, m_Clip)) playing = false; m_Clip = value; } }   // a new clip stops the old one
 
         public bool isPlaying => playing && clip is not null;
         public void Play() => playing = clip is not null;

@@ -57,7 +57,11 @@ namespace UnityEngine
         public static int height { get; private set; } = 768;
         public static bool fullScreen { get; set; }
         public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
-        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width; Screen.height = height; fullScreen = fullscreen;
+            Player.Out.WriteLine("screen: " + width + "x" + height + (fullscreen ? " full screen" : " window"));
+        }
     }
 
     public static class Application

@@ -433,7 +433,8 @@ namespace UnityEngine
             }
             var index = new Dictionary<GameObject, int>(ReferenceEqualityComparer.Instance);
             for (int i = 0; i < order.Count; i++) index[order[i]] = i;
-            return first.SelectMany(g => Down(g, 1)).OrderBy(g => index.TryGetValue(g, out var i) ? i : int.MaxValue).FirstOrDefault();
+            // what is on screen comes before what is hidden, then tree order
+            return first.SelectMany(g => Down(g, 1)).OrderBy(g => g.activeInHierarchy ? 0 : 1).ThenBy(g => index.TryGetValue(g, out var i) ? i : int.MaxValue).FirstOrDefault();
         }
         #endregion
     }

@@ -183,7 +183,7 @@ namespace UnityEngine
                         }
                         else if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                         {
-                            if (v is null || ((Array)v).Length == 0)
+                            if (v is null || ((Array)v).Cast<object>().All(x => x is null))     // also `new X[5]` left empty by the script
                             {
                                 var l = Many(c, f.Name, ft.GetElementType(), roots, source);
                                 var a = Array.CreateInstance(ft.GetElementType(), l.Count);

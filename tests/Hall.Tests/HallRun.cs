@@ -182,7 +182,8 @@ public sealed class HallRun : IDisposable
     {
         foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories)) Directory.CreateDirectory(dir.Replace(from, to));
         Directory.CreateDirectory(to);
-        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories)) File.Copy(file, file.Replace(from, to));
+        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            if (Path.GetFileName(file) != "PlayerPrefs.txt") File.Copy(file, file.Replace(from, to));     //a run at this machine's start leaves its prefs
     }
 
     static int FreePortBase()

@@ -24,6 +24,13 @@ public class NetSocketTests
     [Fact]
     public void MessagesJoinedOrSplitReachTheListWhole()
     {
+        SynchronizationContext xunitContext = SynchronizationContext.Current;
+        try { JoinedOrSplit(); }
+        finally { SynchronizationContext.SetSynchronizationContext(xunitContext); }     //the player loop took this thread over
+    }
+
+    static void JoinedOrSplit()
+    {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         GameObject go = new GameObject("NetController");
@@ -35,7 +42,9 @@ public class NetSocketTests
         Player.Frame(0.02f);
 
         socket.Async_Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port, false);
-        Socket server = listener.AcceptSocket();
+        System.Threading.Tasks.Task<Socket> accept = listener.AcceptSocketAsync();
+        Pump(() => accept.IsCompleted);
+        Socket server = accept.Result;
         byte[] two = new byte[24 + 30 + 24 + 5];
         Frame(100, 5, 30).CopyTo(two, 0);
         Frame(101, 1, 5).CopyTo(two, 54);
