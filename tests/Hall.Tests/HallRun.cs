@@ -69,6 +69,8 @@ public sealed class HallRun : IDisposable
             RedirectStandardError = true,
             UseShellExecute = false,
         };
+        //the launch scripts of the install copy run the built stand-in of stubs/Launched
+        start.Environment["HALL_LAUNCHED"] = Path.Combine(AppContext.BaseDirectory, "Launched.dll");
         Process process = Process.Start(start);
         process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Add(e.Data); };
         process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (log) log.Add(e.Data); };
