@@ -165,8 +165,8 @@ public class HallTests
     {
         using HallRun run = new HallRun(data => data.Serial = "BRITETRO.2.1");
 
-        run.WaitFor("update.exe -n \"电玩城\" -s");
+        string line = run.WaitFor("update.exe -n 电玩城 -s " + run.Install + "/Hall_Data/.. -v 0.0 -ul http://127.0.0.1:" + run.Server.HttpPort + "/update/update_version.txt?xRand=");
+        Assert.EndsWith(" -sm 1", line);
         Assert.True(run.Exited(10));
-        Assert.Contains("-v \"0.0\" -ul \"http://127.0.0.1:" + run.Server.HttpPort + "/update/update_version.txt?xRand=", run.Output);
     }
 }
