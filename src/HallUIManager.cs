@@ -61,7 +61,9 @@ public class HallUIManager : MonoBehaviour
     /// </summary>
     public void ShowEmailNotify()
     {
-        // TODO
+        GameObject notify = transform.FindChild("Obj_EmailNotify").gameObject;
+        notify.SetActive(HallManager.EmaiNotify.iUnReadCount > 0);
+        notify.GetComponentInChildren<UILabel>().text = "您有" + HallManager.EmaiNotify.iUnReadCount + "封未读邮件";
     }
 
     /// <summary>
@@ -69,7 +71,21 @@ public class HallUIManager : MonoBehaviour
     /// </summary>
     public void InvokeMaqMsg()
     {
-        // TODO
+        // 消息依次滚过一遍，播完就隐藏
+        if (HallManager.MaqMsgList.Count == 0)
+        {
+            Obj_ZouMaDengGroup.SetActive(false);
+            return;
+        }
+        MSG_MAQ_MSG maqMsg = HallManager.MaqMsgList[0];
+        HallManager.MaqMsgList.RemoveAt(0);
+        Obj_ZouMaDengGroup.SetActive(true);
+        UILabel msgLabel = Obj_ZouMaDengGroup.GetComponentInChildren<UILabel>();
+        msgLabel.text = CommonManager.TrimByteString(CommonManager.ByteArrayToString(maqMsg.szMsgContent));
+        TweenPosition scroll = msgLabel.GetComponent<TweenPosition>();
+        scroll.ResetToBeginning();
+        scroll.PlayForward();
+        Invoke("InvokeMaqMsg", scroll.duration);
     }
 
     /// <summary>
@@ -88,6 +104,14 @@ public class HallUIManager : MonoBehaviour
     {
         // TODO
         yield break;
+    }
+
+    /// <summary>
+    /// 打开排行榜
+    /// </summary>
+    public void ShowRank()
+    {
+        transform.FindChild("Obj_Rank").gameObject.SetActive(true);
     }
     #endregion
 }

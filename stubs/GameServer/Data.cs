@@ -22,6 +22,9 @@ namespace StandIn
         public int Master;
         public int Agency;
         public Dictionary<int, int> Props = new Dictionary<int, int>();
+        public string Signature = "";
+        public CutRecord Cut;           //a game cut off by a disconnect, told once after the next login
+        public string WheelDay;         //the day of the last wheel spin
     }
 
     public class Game
@@ -57,6 +60,9 @@ namespace StandIn
         public List<Account> Accounts = new List<Account>();
         public List<Game> Games = new List<Game>();
         public List<Room> Rooms = new List<Room>();
+        public List<ImageNote> ImageNotices = new List<ImageNote>();
+        public List<News> News = new List<News>();
+        public List<Prize> Wheel = new List<Prize>();      //empty: the wheel is not shown
 
         public static Data Load(string file)
         {
@@ -67,5 +73,40 @@ namespace StandIn
             }
             return data;
         }
+    }
+
+    public class CutRecord
+    {
+        public long Time;       //Unix seconds
+        public string Game;
+        public string Room;
+        public int Round;
+        public int PreMoney;
+        public int AfterMoney;
+        public int WinLose;
+        public string Result;
+        public string Detail;   //';' between the games
+    }
+
+    public class ImageNote
+    {
+        public int Id;
+        public string Name;
+        public string WebUrl;   //a path of the web site
+        public string ImgUrl;
+    }
+
+    public class News
+    {
+        public int Id;
+        public string Title;
+        public string Date;
+        public string Content;
+    }
+
+    public class Prize
+    {
+        public int Index;       //the wheel's slot, 1..8
+        public int Money;
     }
 }

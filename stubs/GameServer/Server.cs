@@ -181,7 +181,7 @@ namespace StandIn
                     case "users":
                         return string.Join("\n", ZClients.Select(c => c.User.Name + " " + c.User.Id + " money " + c.User.Money + " bank " + c.User.Bank + " yuanbao " + c.User.Treasure));
                     default:
-                        return HallCommand(words[0], words.Length > 1 ? words[1] : "") ?? "commands: users, quit";
+                        return HallCommand(words[0], words.Length > 1 ? words[1] : "") ?? "commands: users, marquee TEXT, mail USER N, quit";
                 }
             }
         }
