@@ -90,6 +90,17 @@ public class HallUIManager : MonoBehaviour
         yield break;
     }
     #endregion
+
+    /// <summary>
+    /// 打开VIP界面
+    /// </summary>
+    public void OnBtnVIP()
+    {
+        GameObject vip = (GameObject)Instantiate(Resources.Load("Prefab/Hall/Hall_VIP"));
+        vip.transform.parent = Loading.Instance.Parent_SecondUI;
+        vip.transform.localPosition = Vector3.zero;
+        vip.transform.localScale = Vector3.one;
+    }
 }
 
 /// <summary>

@@ -22,6 +22,18 @@ namespace StandIn
         public int Master;
         public int Agency;
         public Dictionary<int, int> Props = new Dictionary<int, int>();
+        public int GiveMoney;           //gift coins received in all, and the part of them that may be unlocked
+        public int UnlockGiveMoney;
+        public bool GoldPackTaken;      //VIP packs taken (in memory)
+        public bool DiamondPackTaken;
+    }
+
+    /// <summary>One reward of the VIP gold pack: type 1 coins into the bank, 4 YuanBao.</summary>
+    public class VipReward
+    {
+        public int Type;
+        public int Amount;
+        public string Desc;
     }
 
     public class Game
@@ -54,6 +66,14 @@ namespace StandIn
         public string Treaty = "";
         public int RegisterMoney = 1000;
         public List<int> Agencies = new List<int>();
+        public int ExchangeRate = 100;          //coins for one YuanBao
+        public int TransFlag = 1;               //transfers: on, the least amount, the tax in percent
+        public int TransMin = 5000;
+        public int TransTax = 1;
+        public int LabaPrice = 10;              //YuanBao for one big speaker (websitenew's labaprice, moneytype 1)
+        public List<VipReward> VipGold = new List<VipReward>();
+        public int VipDiamondTreasure = 50;     //the diamond pack: YuanBao paid, coins got
+        public int VipDiamondMoney = 60000;
         public List<Account> Accounts = new List<Account>();
         public List<Game> Games = new List<Game>();
         public List<Room> Rooms = new List<Room>();

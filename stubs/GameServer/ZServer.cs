@@ -84,7 +84,7 @@ namespace StandIn
             };
             client.SendStruct(100, 12, new MSG_GP_UserAreaInfo { uAgencyID = user.Agency });
             client.SendStruct(100, 5, result);
-            client.SendStruct(16777218, 20, new MSG_MONEY_TRANS_CONFIG());
+            client.SendStruct(16777218, 20, TransConfig());
         }
 
         void Register(Client client, MSG_C_REG_QUICK reg)
