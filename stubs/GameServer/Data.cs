@@ -59,6 +59,20 @@ namespace StandIn
         public int LessMoney;
         public int MaxMoney;
         public uint Port;       //offset from the port base
+        public uint Online;         //people the room list counts besides those in the room, and the virtual ones of them
+        public uint VirtualOnline;
+        public List<Bot> Bots = new List<Bot>();    //virtual users sitting in the room
+    }
+
+    /// <summary>A virtual user of a room, seated at its desk and station.</summary>
+    public class Bot
+    {
+        public int Id;
+        public string Nick;
+        public bool Boy = true;
+        public int Money;
+        public byte Desk;
+        public byte Station;
     }
 
     public class Data

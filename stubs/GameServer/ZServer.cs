@@ -144,6 +144,8 @@ namespace StandIn
                 iMaxMoney2Enter = room.MaxMoney,
                 iRoomLevel = room.Level,
                 szProxySrvIP = proxy,
+                uPeopleCount = room.Online + (uint)UsersOf(room).Count,
+                uVirtualUser = room.VirtualOnline + (uint)room.Bots.Count,
             };
         }
         #endregion
