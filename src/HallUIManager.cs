@@ -43,13 +43,18 @@ public class HallUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// 显示当前游戏的房间列表，离开房间时断开房间服务器
+    /// 显示当前游戏的房间列表，离开房间时断开房间服务器并关闭游戏
     /// </summary>
     public void ShowRoomList()
     {
         if (NetWServer.Instance.WServerSocket.IsConnect)
         {
             NetWServer.Instance.WServerSocket.CloseSocket(true);
+        }
+        //正在玩的游戏也一起关闭
+        if (SocketServer.Instance.IsClientConnect)
+        {
+            SocketServer.Instance.CloseSocket();
         }
         ShowPanel(UIRoomManager.gameObject);
         UIRoomManager.ShowInfo();

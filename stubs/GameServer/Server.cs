@@ -180,8 +180,10 @@ namespace StandIn
                 {
                     case "users":
                         return string.Join("\n", ZClients.Select(c => c.User.Name + " " + c.User.Id + " money " + c.User.Money + " bank " + c.User.Bank + " yuanbao " + c.User.Treasure));
+                    case "room":
+                        return RoomCommand(words.Length > 1 ? words[1] : "");
                     default:
-                        return HallCommand(words[0], words.Length > 1 ? words[1] : "") ?? "commands: users, marquee TEXT, mail USER N, quit";
+                        return HallCommand(words[0], words.Length > 1 ? words[1] : "") ?? "commands: users, room ID, marquee TEXT, mail USER N, quit";
                 }
             }
         }

@@ -154,6 +154,14 @@ namespace StandIn
             if (IsAutoSit(room)) AutoSit(user);
         }
 
+        /// <summary>Console "room ID": who is in the room, and where.</summary>
+        string RoomCommand(string id)
+        {
+            Room room = Data.Rooms.FirstOrDefault(r => r.Id.ToString() == id);
+            if (room == null) return "rooms: " + string.Join(", ", Data.Rooms.Select(r => r.Id + " " + r.Name));
+            return string.Join("\n", UsersOf(room).Select(u => u.User.Name + (u.Virtual ? " (virtual)" : "") + " desk " + u.Desk + " station " + u.Station + " money " + u.User.Money));
+        }
+
         UserInfoStruct InfoOf(RoomUser user)
         {
             Account a = user.User;
@@ -192,7 +200,6 @@ namespace StandIn
             if (sit.bDeskIndex >= room.Desks || sit.bDeskStation >= room.People) result = ERR_GR_SIT_RESULTS.NotThisPosition;
             else if (user.Desk != 255) result = ERR_GR_SIT_RESULTS.CannotLeave;
             else if (SeatTaken(room, sit.bDeskIndex, sit.bDeskStation)) result = ERR_GR_SIT_RESULTS.HasPeople;
-            else if (StateOf(room).Begun.Contains(sit.bDeskIndex)) result = ERR_GR_SIT_RESULTS.GameIsBegin;
             else if (user.User.Money < room.LessMoney) result = ERR_GR_SIT_RESULTS.NotEnoughExp;
             if (result == ERR_GR_SIT_RESULTS.Success) Sit(user, sit.bDeskIndex, sit.bDeskStation);
             else user.Client.Send(NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_GR_GET_USER_INFO, (uint)result);
@@ -203,14 +210,14 @@ namespace StandIn
             return UsersOf(room).Any(u => u.Desk == desk && u.Station == station);
         }
 
-        /// <summary>The first free seat at a desk not playing.</summary>
+        /// <summary>The first free seat.</summary>
         void AutoSit(RoomUser user)
         {
             Room room = user.Client.Room;
             if (user.Desk != 255) return;
             for (byte desk = 0; desk < room.Desks; desk++)
             {
-                for (byte station = 0; station < room.People && !StateOf(room).Begun.Contains(desk); station++)
+                for (byte station = 0; station < room.People; station++)
                 {
                     if (SeatTaken(room, desk, station)) continue;
                     Sit(user, desk, station);
@@ -247,6 +254,7 @@ namespace StandIn
             user.State = NetConstDefine.USER_NO;
             SendRoom(room, NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_GR_USER_DOWN, 0, DataParse.StructToBytes(standUp));
             if (StateOf(room).Begun.Contains(desk)) Finish(room, desk);
+            else TryBegin(room, desk);
         }
         #endregion
 
@@ -259,20 +267,26 @@ namespace StandIn
         void Agree(RoomUser user)
         {
             Room room = user.Client.Room;
-            RoomState state = StateOf(room);
-            if (user.Desk == 255 || state.Begun.Contains(user.Desk)) return;
+            if (user.Desk == 255 || user.State == NetConstDefine.USER_PLAY_GAME) return;
             user.State = NetConstDefine.USER_ARGEE;
             SendRoom(room, NetConstDefine.MDM_GR_GAME_CONCTROL, NetConstDefine.ASS_GR_SIT_BEGIN, 0,
                 DataParse.StructToBytes(new MSG_GR_R_UserAgree { bDeskNO = user.Desk, bDeskStation = user.Station, bAgreeGame = 1 }));
-            List<RoomUser> players = Players(room, user.Desk);
-            if (players.Any(p => p.State != NetConstDefine.USER_ARGEE)) return;
-            state.Begun.Add(user.Desk);
+            TryBegin(room, user.Desk);
+        }
+
+        /// <summary>A round begins when everyone seated at the desk has agreed (who sat down during a
+        /// round waits for the next).</summary>
+        void TryBegin(Room room, byte desk)
+        {
+            List<RoomUser> players = Players(room, desk);
+            if (StateOf(room).Begun.Contains(desk) || players.Count == 0 || players.Any(p => p.State != NetConstDefine.USER_ARGEE)) return;
+            StateOf(room).Begun.Add(desk);
             foreach (RoomUser p in players)
             {
                 p.State = NetConstDefine.USER_PLAY_GAME;
                 p.Move = 0;
             }
-            SendRoom(room, NetConstDefine.MDM_GR_GAME_CONCTROL, NetConstDefine.ASS_GR_GAME_BEGIN, user.Desk);
+            SendRoom(room, NetConstDefine.MDM_GR_GAME_CONCTROL, NetConstDefine.ASS_GR_GAME_BEGIN, desk);
         }
 
         void Play(RoomUser user, int move)
@@ -307,6 +321,7 @@ namespace StandIn
             }
             StateOf(room).Begun.Remove(desk);
             SendRoom(room, NetConstDefine.MDM_GR_GAME_CONCTROL, NetConstDefine.ASS_GR_GAME_END, desk);
+            TryBegin(room, desk);
             foreach (RoomUser p in players.Where(p => p.User.Money < room.LessMoney))
             {
                 p.Client.Send(NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_GR_NOMONEY);
