@@ -84,6 +84,8 @@ public class RoomTests
         run.WaitFor("Obj_FamilyRedPoint");
         run.Do("click UITopInfo/UIBtn_Family");
         Assert.True(run.Never("Obj_FamilyRedPoint", 1));
+        File.AppendAllText(Path.Combine(run.Install, "Client_FamilyExe", "family.in"), "join 0\n");
+        run.WaitFor("Obj_JoinFamilyTishi");
     }
 
     [Fact]
@@ -124,6 +126,8 @@ public class RoomTests
         string[] desks = Shown(run, "Parent_DeskItem3");
         Assert.Equal(10, desks.Count(l => l == "DeskItem_3(Clone)"));
         Assert.Contains("UILbl_DeskNum [\"10h\"]", desks);
+        run.Do("hover DeskItem_3[0]/UIDeskSeatArrays_1");
+        run.WaitFor("Obj_JoinTishi [\"点击加入\"]");
     }
 
     [Fact]
@@ -202,35 +206,33 @@ public class RoomTests
     [Fact]
     public void SeatsMapToSpritesForEachDeskSize()
     {
-        int[] sizes = { 1, 2, 3, 4, 5, 6, 8, 7 };
+        //a desk of each size, full of bots: the layout parent and each seat's sprite; 7 seats has no layout
+        (int size, string seats)[] desks = { (1, "Parent_DeskItem1: UI_Hall_Table_Boy"), (2, "Parent_DeskItem2: Table6_Boy_1 Table6_Boy_4"),
+            (3, "Parent_DeskItem3: Table6_Boy_1 Table6_Boy_4 Table6_Boy_5"), (4, "Parent_DeskItem6: Table6_Boy_0 Table6_Boy_1 Table6_Boy_3 Table6_Boy_4"),
+            (5, "Parent_DeskItem5: Table6_Boy_1 Table6_Boy_2 Table6_Boy_3 Table6_Boy_4 Table6_Boy_5"),
+            (6, "Parent_DeskItem6: Table6_Boy_0 Table6_Boy_1 Table6_Boy_2 Table6_Boy_3 Table6_Boy_4 Table6_Boy_5"),
+            (8, "Parent_DeskItem8: " + string.Join(" ", Enumerable.Repeat("UI_Hall_Table_Boy", 8))), (7, ": ") };
         using HallRun run = InHall(data: d =>
         {
             d.Rooms.Clear();
-            for (int i = 0; i < sizes.Length; i++)
+            for (int i = 0; i < desks.Length; i++)
             {
-                Room room = new Room { Id = 30 + (uint)i, Game = 10900500, Name = sizes[i] + "人场", Level = i + 1, Desks = 1, People = (uint)sizes[i], Port = 10 + (uint)i };
-                for (byte k = 0; k < sizes[i]; k++) room.Bots.Add(new Bot { Id = 9100 + k, Nick = "电脑" + k, Station = k });
+                Room room = new Room { Id = 30 + (uint)i, Game = 10900500, Name = desks[i].size + "人场", Level = i + 1, Desks = 1, People = (uint)desks[i].size, Port = 10 + (uint)i };
+                for (byte k = 0; k < desks[i].size; k++) room.Bots.Add(new Bot { Id = 9100 + k, Nick = "电脑" + k, Station = k });
                 d.Rooms.Add(room);
             }
         });
         OpenGame(run, "item0", "斗地主");
 
-        string[] expected = { "1: UI_Hall_Table_Boy", "2: Table6_Boy_1 Table6_Boy_4", "3: Table6_Boy_1 Table6_Boy_4 Table6_Boy_5",
-            "6: Table6_Boy_0 Table6_Boy_1 Table6_Boy_3 Table6_Boy_4", "5: Table6_Boy_1 Table6_Boy_2 Table6_Boy_3 Table6_Boy_4 Table6_Boy_5",
-            "6: Table6_Boy_0 Table6_Boy_1 Table6_Boy_2 Table6_Boy_3 Table6_Boy_4 Table6_Boy_5", "8: " + string.Join(" ", Enumerable.Repeat("UI_Hall_Table_Boy", 8)) };
-        for (int i = 0; i < sizes.Length; i++)
+        for (int i = 0; i < desks.Length; i++)
         {
-            if (i > 0)
-            {
-                run.Do("click UIRoomManager/Parent_Page/item" + i + "/MyToggle");
-                run.Do("wait 0.6");
-            }
-            EnterRoom(run, sizes[i] + "人场");
+            run.Do("click UIRoomManager/Parent_Page/item" + i + "/MyToggle");
+            run.Do("wait 0.6");
+            EnterRoom(run, desks[i].size + "人场");
             string[] shown = Shown(run, "UIPanel_Clip");
-            string parent = shown.FirstOrDefault(l => shown.SkipWhile(x => x != l).Skip(1).FirstOrDefault()?.StartsWith("DeskItem_") == true);
+            int desk = Array.FindIndex(shown, l => l.StartsWith("DeskItem_"));
             string sprites = string.Join(" ", shown.Where(l => l.StartsWith("UISprite_Player")).Select(l => l.Substring(l.IndexOf('=') + 1).TrimEnd(']')));
-            if (i < expected.Length) Assert.Equal("Parent_DeskItem" + expected[i], parent + ": " + sprites);
-            else Assert.Null(parent);       //7 seats: no layout
+            Assert.Equal(desks[i].seats, (desk > 0 ? shown[desk - 1] : "") + ": " + sprites);
             run.Do("click UIDeskManager/UIBtn_Return");
             run.WaitFor("UILbl_GameName [\"斗地主\"]");
             run.Do("wait 0.6");
