@@ -126,6 +126,8 @@ public class RoomTests
         string[] desks = Shown(run, "Parent_DeskItem3");
         Assert.Equal(10, desks.Count(l => l == "DeskItem_3(Clone)"));
         Assert.Contains("UILbl_DeskNum [\"10h\"]", desks);
+        run.Do("click UIDeskManager/UIBtn_Right");
+        Assert.Contains("MyToggle [[x]]", Shown(run, "UIDeskManager/Parent_Page/item1"));
         run.Do("hover DeskItem_3[0]/UIDeskSeatArrays_1");
         run.WaitFor("Obj_JoinTishi [\"点击加入\"]");
     }
