@@ -59,8 +59,8 @@ namespace StandIn
         public int LessMoney;
         public int MaxMoney;
         public uint Port;       //offset from the port base
-        public uint Online;         //people the room list counts besides those in the room, and the virtual ones of them
-        public uint VirtualOnline;
+        public uint Online;         //people the room list counts besides those in the room,
+        public uint VirtualOnline;  //and how many of them are virtual
         public List<Bot> Bots = new List<Bot>();    //virtual users sitting in the room
     }
 
