@@ -51,6 +51,11 @@ public class HallUIManager : MonoBehaviour
         {
             NetWServer.Instance.WServerSocket.CloseSocket(true);
         }
+        if (HallManager.CurrentGameID == ConfigInfo.ShiTouJianDaoBuGameID)
+        {
+            ShowShiTouRoom();
+            return;
+        }
         ShowPanel(UIRoomManager.gameObject);
         UIRoomManager.ShowInfo();
     }
@@ -178,6 +183,23 @@ public class HallUIManager : MonoBehaviour
         vip.transform.parent = Loading.Instance.Parent_SecondUI;
         vip.transform.localPosition = Vector3.zero;
         vip.transform.localScale = Vector3.one;
+    }
+
+    /// <summary>
+    /// 打开石头剪刀布擂台，隐藏大厅和聊天（擂台的返回键再显示）
+    /// </summary>
+    void ShowShiTouRoom()
+    {
+        GameObject room = (GameObject)Instantiate(Resources.Load("Prefab/Hall/UIRoom_ShiTou"));
+        room.transform.parent = Loading.Instance.Parent_HallUI;
+        room.transform.localPosition = Vector3.zero;
+        room.transform.localScale = Vector3.one;
+        gameObject.SetActive(false);
+        UIGameManager.gameObject.SetActive(false);
+        if (UIHallChatManager != null)
+        {
+            UIHallChatManager.gameObject.SetActive(false);
+        }
     }
 }
 

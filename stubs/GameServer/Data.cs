@@ -83,6 +83,7 @@ namespace StandIn
         public List<ImageNote> ImageNotices = new List<ImageNote>();
         public List<News> News = new List<News>();
         public List<Prize> Wheel = new List<Prize>();      //empty: the wheel is not shown
+        public ArenaConfig Arena = new ArenaConfig();     //the rock-paper-scissors arena room (WArena.cs)
 
         public static Data Load(string file)
         {
