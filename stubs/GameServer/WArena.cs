@@ -1,6 +1,7 @@
 // Stand-in W server, the rock-paper-scissors arena room (game ConfigInfo.ShiTouJianDaoBuGameID):
 // its config, arenas set up on its desks with the owner's stake and hand, challenges by sitting at
-// one, the round the challenger's game program plays (W settles it) and the records of the rounds.
+// one (seated by the room core of WServer.cs), the round the challenger's game program plays against
+// the owner's hand (settled here) and the records of the rounds.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,8 +30,6 @@ namespace StandIn
         public int Money;
         public int Hand;            //the owner's, fixed at creation (enHandType: 1 scissors, 2 stone, 3 cloth)
         public long EndTime;        //Unix seconds
-        public Account Challenger;  //seated, until the round is settled or they leave
-        public bool Begun;
     }
 
     public partial class StandInServer
@@ -41,14 +40,14 @@ namespace StandIn
 
         bool HandleWArena(Client client, NetMessageHead head, byte[] body)
         {
-            if (client.User == null || client.Room == null || client.Room.Game != ConfigInfo.ShiTouJianDaoBuGameID) return false;
-            Arena own = arenas.FirstOrDefault(a => a.Room == client.Room && a.Challenger == client.User);
+            RoomUser user = UserOf(client);
+            if (user == null || client.Room.Game != ConfigInfo.ShiTouJianDaoBuGameID) return false;
             switch (head.dwMainID * 1000 + head.dwAssistantID)
             {
                 case 102025:    //config, then the arenas of the room
                     ArenaConfig config = Data.Arena;
                     client.SendStruct(102, 25, new sJianDaoConfig { nMaxMoney = config.MaxMoney, nMinMoney = config.MinMoney, nMaxCount = config.MaxCount, nTax = config.Tax, nLifeTime = config.LifeTime });
-                    client.Send(101, 4, 0, Join(arenas.Where(a => a.Room == client.Room).Select(a => DataParse.StructToBytes(StationOf(a))).ToArray()));
+                    client.Send(NetConstDefine.MDM_GR_INFO, NetConstDefine.ASS_GR_LOGON_SUCCESS, 0, Join(arenas.Where(a => a.Room == client.Room).Select(a => DataParse.StructToBytes(StationOf(a))).ToArray()));
                     return true;
                 case 102020:
                     CreateArena(client, DataParse.BytesToStruct<MSG_CGR_CREATE_DESK>(body));
@@ -59,33 +58,15 @@ namespace StandIn
                 case 102024:
                     SendArenaRecords(client);
                     return true;
-                case 102002:    //a challenge: refused here, or seated by the room
-                    return !Challenge(client, DataParse.BytesToStruct<MSG_GR_S_UserSit>(body));
-                case 150001:    //the challenger's game agrees: the round begins
-                    if (own == null || own.Begun) return own != null;
-                    own.Begun = true;
-                    foreach (Client c in RoomClients(client.Room)) c.Send(103, 4, own.Desk);
-                    return true;
-                case 180010:    //the challenger's hand
+                case 102002:    //a challenge: refused here, else seated by the room core
+                    return !Challenge(user, DataParse.BytesToStruct<MSG_GR_S_UserSit>(body));
+                case 180010:    //the challenger's hand, once the round has begun
+                    Arena arena = arenas.FirstOrDefault(a => a.Room == client.Room && a.Desk == user.Desk);
                     int hand = body.Length >= 4 ? BitConverter.ToInt32(body, 0) : 0;
-                    if (own != null && own.Begun && hand >= 1 && hand <= 3) SettleArena(own, hand);
-                    return own != null;
-                case 102001:    //standing up leaves the arena to the next challenger
-                    if (own != null) own.Challenger = null;
-                    return false;
+                    if (arena != null && user.State == NetConstDefine.USER_PLAY_GAME && hand >= 1 && hand <= 3) SettleArena(arena, user, hand);
+                    return true;
             }
             return false;
-        }
-
-        IEnumerable<Client> RoomClients(Room room)
-        {
-            return clients.Where(c => c.Kind == Kind.W && c.Room == room && c.User != null);
-        }
-
-        /// <summary>A challenger sits at the arena (one who left the room no longer counts).</summary>
-        bool Challenged(Arena arena)
-        {
-            return arena.Challenger != null && RoomClients(arena.Room).Any(c => c.User == arena.Challenger);
         }
 
         MSG_GR_DeskStation2 StationOf(Arena arena)
@@ -104,44 +85,41 @@ namespace StandIn
             };
         }
 
-        /// <summary>The user's balances after a change: to the arena room if there, else to the hall.</summary>
+        /// <summary>The user's balances after a change: to the room if there, else to the hall.</summary>
         void SendMoney(Account user)
         {
             List<Client> to = clients.Where(c => c.User == user && c.Kind == Kind.W).ToList();
-            foreach (Client c in to.Count > 0 ? to : clients.Where(c => c.User == user && c.Kind == Kind.Z).ToList()) SendBalances(c);
+            foreach (Client c in to.Count > 0 ? to : ZClients.Where(c => c.User == user).ToList()) SendBalances(c);
         }
 
         void CreateArena(Client client, MSG_CGR_CREATE_DESK create)
         {
             Account user = client.User;
             ArenaConfig config = Data.Arena;
-            byte desk = (byte)Enumerable.Range(0, (int)client.Room.Desks).FirstOrDefault(d => !arenas.Any(a => a.Room == client.Room && a.Desk == d), 255);
+            //a free desk: no arena and nobody seated (a challenger may still sit at a settled one)
+            int desk = Enumerable.Range(0, (int)client.Room.Desks).FirstOrDefault(d => !arenas.Any(a => a.Room == client.Room && a.Desk == d) && !UsersOf(client.Room).Any(u => u.Desk == d), -1);
             uint code = create.nMoney < config.MinMoney || create.nMoney > config.MaxMoney || create.nRet < 1 || create.nRet > 3 ? 3u
-                : create.nMoney > user.Money ? 1u : desk == 255 ? 2u : 0u;
+                : create.nMoney > user.Money ? 1u : desk < 0 ? 2u : 0u;
             client.Send(102, 22, code);
             if (code != 0) return;
             user.Money -= create.nMoney;
             Arena arena = new Arena
             {
-                Room = client.Room, Desk = desk, Serial = ++arenaSerial, Owner = user, Name = Text(create.szDeskName), Password = Text(create.szPassWord),
+                Room = client.Room, Desk = (byte)desk, Serial = ++arenaSerial, Owner = user, Name = Text(create.szDeskName), Password = Text(create.szPassWord),
                 Money = create.nMoney, Hand = create.nRet, EndTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + config.LifeTime * 3600L,
             };
             arenas.Add(arena);
             SendMoney(user);
-            foreach (Client c in RoomClients(client.Room)) c.SendStruct(101, 4, StationOf(arena));
+            SendRoom(client.Room, NetConstDefine.MDM_GR_INFO, NetConstDefine.ASS_GR_LOGON_SUCCESS, 0, DataParse.StructToBytes(StationOf(arena)));
         }
 
         void DissolveArena(Client client, byte desk)
         {
             Arena arena = arenas.FirstOrDefault(a => a.Room == client.Room && a.Desk == desk);
-            if (arena == null || arena.Owner != client.User)
+            uint refusal = arena == null || arena.Owner != client.User ? 1u : Players(client.Room, desk).Count > 0 ? 2u : 0u;
+            if (refusal != 0)
             {
-                client.Send(102, 27, 1);
-                return;
-            }
-            if (Challenged(arena))
-            {
-                client.Send(102, 27, 2);
+                client.Send(102, NetConstDefine.ASS_DELETE_DESK, refusal);
                 return;
             }
             arena.Owner.Money += arena.Money;
@@ -152,46 +130,41 @@ namespace StandIn
         void RemoveArena(Arena arena)
         {
             arenas.Remove(arena);
-            foreach (Client c in RoomClients(arena.Room)) c.SendStruct(102, 21, new MSG_GR_DEL_CRTEATE_DESK { bDeskNo = arena.Desk });
+            SendRoom(arena.Room, 102, NetConstDefine.ASS_OUT_DESK, 0, DataParse.StructToBytes(new MSG_GR_DEL_CRTEATE_DESK { bDeskNo = arena.Desk }));
         }
 
         /// <summary>Checks a challenge (102/2); false refuses it with a sit result code (102/8).</summary>
-        bool Challenge(Client client, MSG_GR_S_UserSit sit)
+        bool Challenge(RoomUser user, MSG_GR_S_UserSit sit)
         {
-            Arena arena = arenas.FirstOrDefault(a => a.Room == client.Room && a.Desk == sit.bDeskIndex);
-            ERR_GR_SIT_RESULTS refusal = arena == null || arena.Owner == client.User ? ERR_GR_SIT_RESULTS.NotThisPosition
-                : Challenged(arena) ? ERR_GR_SIT_RESULTS.HasPeople
+            Arena arena = arenas.FirstOrDefault(a => a.Room == user.Client.Room && a.Desk == sit.bDeskIndex);
+            ERR_GR_SIT_RESULTS refusal = arena == null || arena.Owner == user.User ? ERR_GR_SIT_RESULTS.NotThisPosition
                 : arena.Password != Text(sit.szPassword) ? ERR_GR_SIT_RESULTS.PassError
-                : client.User.Money < arena.Money ? ERR_GR_SIT_RESULTS.LowerWalletMoney : ERR_GR_SIT_RESULTS.Success;
-            if (refusal != ERR_GR_SIT_RESULTS.Success)
-            {
-                client.Send(102, 8, (uint)refusal);
-                return false;
-            }
-            arena.Challenger = client.User;
-            arena.Begun = false;
-            return true;
+                : user.User.Money < arena.Money ? ERR_GR_SIT_RESULTS.LowerWalletMoney : ERR_GR_SIT_RESULTS.Success;
+            if (refusal == ERR_GR_SIT_RESULTS.Success) return true;
+            user.Client.Send(102, NetConstDefine.ASS_GR_GET_USER_INFO, (uint)refusal);
+            return false;
         }
 
-        /// <summary>Scissors beat cloth, stone beats scissors, cloth beats stone; the winner takes the stake less the tax.</summary>
-        void SettleArena(Arena arena, int hand)
+        /// <summary>The challenger's hand against the owner's: the winner takes the stake less the tax, a
+        /// draw moves nothing and leaves the arena standing; the round ends as the room core ends one.</summary>
+        void SettleArena(Arena arena, RoomUser challenger, int hand)
         {
-            Account owner = arena.Owner, challenger = arena.Challenger;
-            int result = hand == arena.Hand ? 0 : hand % 3 + 1 == arena.Hand ? -1 : 1;      //for the challenger
+            Account owner = arena.Owner;
+            int result = hand == arena.Hand ? 0 : hand % 3 + 1 == arena.Hand ? -1 : 1;      //for the challenger: what beats hand is hand % 3 + 1
             int tax = result == 0 ? 0 : arena.Money * Data.Arena.Tax / 100, change = result * arena.Money - (result > 0 ? tax : 0);
-            challenger.Money += change;
+            challenger.User.Money += change;
             if (result < 0) owner.Money += arena.Money * 2 - tax;
             arenaRecords.Add(new MSG_GET_JianDao_Record
             {
                 nChangeMoney = change, nTime = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), nOwnerRet = arena.Hand, nChangeRet = hand, nOwnerID = owner.Id,
-                DeskSerialNum = arena.Serial, nChallengeID = challenger.Id, nAreadId = owner.Agency, nTaxMoney = tax,
-                szOwnerName = Bytes(owner.Nick, 61), szChallengeName = Bytes(challenger.Nick, 61),
+                DeskSerialNum = arena.Serial, nChallengeID = challenger.User.Id, nAreadId = owner.Agency, nTaxMoney = tax,
+                szOwnerName = Bytes(owner.Nick, 61), szChallengeName = Bytes(challenger.User.Nick, 61),
             });
-            arena.Begun = false;
-            SendMoney(challenger);
+            SendMoney(challenger.User);
             SendMoney(owner);
-            foreach (Client c in RoomClients(arena.Room)) c.Send(103, 5, arena.Desk);
-            //a draw leaves the arena standing
+            challenger.State = NetConstDefine.USER_SITTING;
+            StateOf(arena.Room).Begun.Remove(arena.Desk);
+            SendRoom(arena.Room, NetConstDefine.MDM_GR_GAME_CONCTROL, NetConstDefine.ASS_GR_GAME_END, arena.Desk);
             if (result != 0) RemoveArena(arena);
         }
 
@@ -202,7 +175,7 @@ namespace StandIn
             for (int i = 0; i == 0 || i < mine.Count; i += 10)
             {
                 List<MSG_GET_JianDao_Record> part = mine.Skip(i).Take(10).ToList();
-                client.Send(102, 24, i + 10 >= mine.Count ? 2u : 1u, Join(new[] { Count(part.Count) }.Concat(part.Select(r => DataParse.StructToBytes(r))).ToArray()));
+                client.Send(102, NetConstDefine.ASS_GET_JIANDAO_RECORD, i + 10 >= mine.Count ? 2u : 1u, Join(new[] { Count(part.Count) }.Concat(part.Select(r => DataParse.StructToBytes(r))).ToArray()));
             }
         }
     }
