@@ -34,34 +34,34 @@ namespace StandIn
 
     public partial class StandInServer
     {
-        readonly List<Arena> arenas = new List<Arena>();
-        readonly List<MSG_GET_JianDao_Record> arenaRecords = new List<MSG_GET_JianDao_Record>();
+        public readonly List<Arena> Arenas = new List<Arena>();
+        public readonly List<MSG_GET_JianDao_Record> ArenaRecords = new List<MSG_GET_JianDao_Record>();
         int arenaSerial;
 
         bool HandleWArena(Client client, NetMessageHead head, byte[] body)
         {
             RoomUser user = UserOf(client);
             if (user == null || client.Room.Game != ConfigInfo.ShiTouJianDaoBuGameID) return false;
-            switch (head.dwMainID * 1000 + head.dwAssistantID)
+            switch ((head.dwMainID, head.dwAssistantID))
             {
-                case 102025:    //config, then the arenas of the room
+                case (102, 25):    //config, then the arenas of the room
                     ArenaConfig config = Data.Arena;
                     client.SendStruct(102, 25, new sJianDaoConfig { nMaxMoney = config.MaxMoney, nMinMoney = config.MinMoney, nMaxCount = config.MaxCount, nTax = config.Tax, nLifeTime = config.LifeTime });
-                    client.Send(NetConstDefine.MDM_GR_INFO, NetConstDefine.ASS_GR_LOGON_SUCCESS, 0, Join(arenas.Where(a => a.Room == client.Room).Select(a => DataParse.StructToBytes(StationOf(a))).ToArray()));
+                    client.Send(NetConstDefine.MDM_GR_INFO, NetConstDefine.ASS_GR_LOGON_SUCCESS, 0, Join(Arenas.Where(a => a.Room == client.Room).Select(a => DataParse.StructToBytes(StationOf(a))).ToArray()));
                     return true;
-                case 102020:
+                case (102, 20):
                     CreateArena(client, DataParse.BytesToStruct<MSG_CGR_CREATE_DESK>(body));
                     return true;
-                case 102021:
+                case (102, 21):
                     DissolveArena(client, DataParse.BytesToStruct<MSG_GR_DEL_CRTEATE_DESK>(body).bDeskNo);
                     return true;
-                case 102024:
+                case (102, 24):
                     SendArenaRecords(client);
                     return true;
-                case 102002:    //a challenge: refused here, else seated by the room core
+                case (102, 2):    //a challenge: refused here, else seated by the room core
                     return !Challenge(user, DataParse.BytesToStruct<MSG_GR_S_UserSit>(body));
-                case 180010:    //the challenger's hand, once the round has begun
-                    Arena arena = arenas.FirstOrDefault(a => a.Room == client.Room && a.Desk == user.Desk);
+                case (180, 10):    //the challenger's hand, once the round has begun
+                    Arena arena = Arenas.FirstOrDefault(a => a.Room == client.Room && a.Desk == user.Desk);
                     int hand = body.Length >= 4 ? BitConverter.ToInt32(body, 0) : 0;
                     if (arena != null && user.State == NetConstDefine.USER_PLAY_GAME && hand >= 1 && hand <= 3) SettleArena(arena, user, hand);
                     return true;
@@ -97,7 +97,7 @@ namespace StandIn
             Account user = client.User;
             ArenaConfig config = Data.Arena;
             //a free desk: no arena and nobody seated (a challenger may still sit at a settled one)
-            int desk = Enumerable.Range(0, (int)client.Room.Desks).FirstOrDefault(d => !arenas.Any(a => a.Room == client.Room && a.Desk == d) && !UsersOf(client.Room).Any(u => u.Desk == d), -1);
+            int desk = Enumerable.Range(0, (int)client.Room.Desks).FirstOrDefault(d => !Arenas.Any(a => a.Room == client.Room && a.Desk == d) && !UsersOf(client.Room).Any(u => u.Desk == d), -1);
             uint code = create.nMoney < config.MinMoney || create.nMoney > config.MaxMoney || create.nRet < 1 || create.nRet > 3 ? 3u
                 : create.nMoney > user.Money ? 1u : desk < 0 ? 2u : 0u;
             client.Send(102, 22, code);
@@ -108,14 +108,14 @@ namespace StandIn
                 Room = client.Room, Desk = (byte)desk, Serial = ++arenaSerial, Owner = user, Name = Text(create.szDeskName), Password = Text(create.szPassWord),
                 Money = create.nMoney, Hand = create.nRet, EndTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + config.LifeTime * 3600L,
             };
-            arenas.Add(arena);
+            Arenas.Add(arena);
             SendMoney(user);
             SendRoom(client.Room, NetConstDefine.MDM_GR_INFO, NetConstDefine.ASS_GR_LOGON_SUCCESS, 0, DataParse.StructToBytes(StationOf(arena)));
         }
 
         void DissolveArena(Client client, byte desk)
         {
-            Arena arena = arenas.FirstOrDefault(a => a.Room == client.Room && a.Desk == desk);
+            Arena arena = Arenas.FirstOrDefault(a => a.Room == client.Room && a.Desk == desk);
             uint refusal = arena == null || arena.Owner != client.User ? 1u : Players(client.Room, desk).Count > 0 ? 2u : 0u;
             if (refusal != 0)
             {
@@ -129,14 +129,14 @@ namespace StandIn
 
         void RemoveArena(Arena arena)
         {
-            arenas.Remove(arena);
+            Arenas.Remove(arena);
             SendRoom(arena.Room, 102, NetConstDefine.ASS_OUT_DESK, 0, DataParse.StructToBytes(new MSG_GR_DEL_CRTEATE_DESK { bDeskNo = arena.Desk }));
         }
 
         /// <summary>Checks a challenge (102/2); false refuses it with a sit result code (102/8).</summary>
         bool Challenge(RoomUser user, MSG_GR_S_UserSit sit)
         {
-            Arena arena = arenas.FirstOrDefault(a => a.Room == user.Client.Room && a.Desk == sit.bDeskIndex);
+            Arena arena = Arenas.FirstOrDefault(a => a.Room == user.Client.Room && a.Desk == sit.bDeskIndex);
             ERR_GR_SIT_RESULTS refusal = arena == null || arena.Owner == user.User ? ERR_GR_SIT_RESULTS.NotThisPosition
                 : arena.Password != Text(sit.szPassword) ? ERR_GR_SIT_RESULTS.PassError
                 : user.User.Money < arena.Money ? ERR_GR_SIT_RESULTS.LowerWalletMoney : ERR_GR_SIT_RESULTS.Success;
@@ -154,13 +154,14 @@ namespace StandIn
             int tax = result == 0 ? 0 : arena.Money * Data.Arena.Tax / 100, change = result * arena.Money - (result > 0 ? tax : 0);
             challenger.User.Money += change;
             if (result < 0) owner.Money += arena.Money * 2 - tax;
-            arenaRecords.Add(new MSG_GET_JianDao_Record
+            ArenaRecords.Add(new MSG_GET_JianDao_Record
             {
                 nChangeMoney = change, nTime = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), nOwnerRet = arena.Hand, nChangeRet = hand, nOwnerID = owner.Id,
                 DeskSerialNum = arena.Serial, nChallengeID = challenger.User.Id, nAreadId = owner.Agency, nTaxMoney = tax,
                 szOwnerName = Bytes(owner.Nick, 61), szChallengeName = Bytes(challenger.User.Nick, 61),
             });
-            SendMoney(challenger.User);
+            SendRoom(arena.Room, NetConstDefine.MDM_GR_GAME_CONCTROL, NetConstDefine.ASS_GR_REFRESH_USERPOINT, 0,
+                DataParse.StructToBytes(new MSG_GR_R_UserPoint { dwUserID = (uint)challenger.User.Id, dwMoney = change, iTaxCom = result > 0 ? tax : 0 }));
             SendMoney(owner);
             challenger.State = NetConstDefine.USER_SITTING;
             StateOf(arena.Room).Begun.Remove(arena.Desk);
@@ -171,7 +172,7 @@ namespace StandIn
         /// <summary>The user's rounds as owner or challenger, 10 a message; handle code 2 marks the last.</summary>
         void SendArenaRecords(Client client)
         {
-            List<MSG_GET_JianDao_Record> mine = arenaRecords.Where(r => r.nOwnerID == client.User.Id || r.nChallengeID == client.User.Id).ToList();
+            List<MSG_GET_JianDao_Record> mine = ArenaRecords.Where(r => r.nOwnerID == client.User.Id || r.nChallengeID == client.User.Id).ToList();
             for (int i = 0; i == 0 || i < mine.Count; i += 10)
             {
                 List<MSG_GET_JianDao_Record> part = mine.Skip(i).Take(10).ToList();
