@@ -153,7 +153,11 @@ namespace StandIn
             int result = hand == arena.Hand ? 0 : hand % 3 + 1 == arena.Hand ? -1 : 1;      //for the challenger: what beats hand is hand % 3 + 1
             int tax = result == 0 ? 0 : arena.Money * Data.Arena.Tax / 100, change = result * arena.Money - (result > 0 ? tax : 0);
             challenger.User.Money += change;
-            if (result < 0) owner.Money += arena.Money * 2 - tax;
+            if (result < 0)
+            {
+                owner.Money += arena.Money * 2 - tax;
+                SendMoney(owner);
+            }
             ArenaRecords.Add(new MSG_GET_JianDao_Record
             {
                 nChangeMoney = change, nTime = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), nOwnerRet = arena.Hand, nChangeRet = hand, nOwnerID = owner.Id,
@@ -162,7 +166,6 @@ namespace StandIn
             });
             SendRoom(arena.Room, NetConstDefine.MDM_GR_GAME_CONCTROL, NetConstDefine.ASS_GR_REFRESH_USERPOINT, 0,
                 DataParse.StructToBytes(new MSG_GR_R_UserPoint { dwUserID = (uint)challenger.User.Id, dwMoney = change, iTaxCom = result > 0 ? tax : 0 }));
-            SendMoney(owner);
             challenger.State = NetConstDefine.USER_SITTING;
             StateOf(arena.Room).Begun.Remove(arena.Desk);
             SendRoom(arena.Room, NetConstDefine.MDM_GR_GAME_CONCTROL, NetConstDefine.ASS_GR_GAME_END, arena.Desk);

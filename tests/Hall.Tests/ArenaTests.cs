@@ -204,6 +204,10 @@ public class ArenaTests
         challenger.WaitFor("Label_Page [\"0/0\"]");
         challenger.Do("click Toggle_BL");
         challenger.WaitFor("UILbl_Money [\"29000\"]");
+        challenger.Do("click Toggle_ZJ");
+        challenger.WaitFor("Label_Win [\"-1000\"]");
+        Assert.Contains("ShowLeft [sprite=UI_ShiTou_ShiTou_Win]", challenger.LastScreen());
+        Assert.Contains("ShowRight [sprite=UI_ShiTou_JianDao_Win]", challenger.LastScreen());
     }
 
     [Fact]
