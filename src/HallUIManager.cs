@@ -177,7 +177,6 @@ public class HallUIManager : MonoBehaviour
     {
         transform.FindChild("Obj_Rank").gameObject.SetActive(true);
     }
-    #endregion
 
     /// <summary>
     /// 打开VIP界面
@@ -206,6 +205,7 @@ public class HallUIManager : MonoBehaviour
             UIHallChatManager.gameObject.SetActive(false);
         }
     }
+    #endregion
 }
 
 /// <summary>
