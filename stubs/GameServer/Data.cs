@@ -87,7 +87,7 @@ namespace StandIn
         public int TransFlag = 1;               //transfers: on, the least amount, the tax in percent
         public int TransMin = 5000;
         public int TransTax = 1;
-        public int LabaPrice = 10;              //YuanBao for one big speaker (websitenew's labaprice, moneytype 1)
+        public int LabaPrice = 10;              //YuanBao for one big speaker (served as websitenew's labaprice, moneytype 1)
         public List<VipReward> VipGold = new List<VipReward>();
         public int VipDiamondTreasure = 50;     //the diamond pack: YuanBao paid, coins got
         public int VipDiamondMoney = 60000;

@@ -87,7 +87,7 @@ namespace StandIn
                 + "<web url=\"" + url + "/web\"/>\n<service url=\"" + url + "/service\"/>\n<getpass url=\"" + url + "/web/getpassword.aspx\"/>\n"
                 + "<pay url=\"" + url + "/web/pay/\"/>\n<duihuan url=\"" + url + "/web/duihuan/\"/>\n<member url=\"" + url + "/web/memberscenter/\"/>\n"
                 + "<kefu url=\"" + url + "/web/kefu/\"/>\n<phone url=\"" + url + "/phone\"/>\n"
-                + "<config logotype=\"1\" windowtype=\"1\" websitetype=\"1\" familytype=\"1\" noticetype=\"1\" showkefu=\"1\" labaprice=\"10\" moneytype=\"1\" showchat=\"1\" showzengsong=\"1\" showidzengsong=\"1\" rememberpass=\"1\"/>\n"
+                + "<config logotype=\"1\" windowtype=\"1\" websitetype=\"1\" familytype=\"1\" noticetype=\"1\" showkefu=\"1\" labaprice=\"" + Data.LabaPrice + "\" moneytype=\"1\" showchat=\"1\" showzengsong=\"1\" showidzengsong=\"1\" rememberpass=\"1\"/>\n"
                 + "<up data=\"1\"/>\n</site>\n";
             using (Aes aes = Aes.Create())
             {
