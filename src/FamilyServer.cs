@@ -285,14 +285,15 @@ public class FamilyServer : MonoBehaviour
         {
             return;
         }
-        if (! IsClientConnect)
-        {
-            return;
-        }
         byte[] remainingData;
         //顺序不要搞错了，先解析数据，再解析消息头
         byte[] headData = DataParse.ReceiveData(msgData, out remainingData, 24);
         NetMessageHead head = DataParse.BytesToStruct<NetMessageHead>(headData);
+        //F服务器的消息不用等家族客户端连上
+        if (! IsClientConnect && head.dwMainID == 0xFFFF0002u)
+        {
+            return;
+        }
         switch (head.dwMainID)
         {
             case 0xFFFF0002u:
@@ -328,6 +329,39 @@ public class FamilyServer : MonoBehaviour
                         {
                             StartCoroutine(familyTopInfo.ShowJoinFamilyTishi());
                         }
+                    }
+                }
+                break;
+            //F服务器的心跳和连接成功
+            case 1:
+                break;
+            //排行榜：记录数后面是排行记录，iID 为 0 的是玩家自身
+            case 16777264:
+                if (head.dwAssistantID == 0x42)
+                {
+                    MSG_S_CoopRankList rankInfo = DataParse.BytesToStruct<MSG_S_CoopRankList>(remainingData);
+                    byte[] itemData = new byte[remainingData.Length - 4];
+                    Array.Copy(remainingData, 4, itemData, 0, itemData.Length);
+                    foreach (sOneCoopRankItem item in DataParse.ByteListToStructList<sOneCoopRankItem>(itemData))
+                    {
+                        if (item.iID == 0)
+                        {
+                            continue;
+                        }
+                        MapCoopRankList[item.iID] = CoopRankList.Count;
+                        CoopRankList.Add(new sOneCoopRank()
+                        {
+                            iID = item.iID,
+                            szRankName = CommonManager.ByteArrayToString(item.szRankName),
+                            szRankSign = CommonManager.ByteArrayToString(item.szRankSign),
+                            iRankMoney = item.iRankMoney,
+                            iRankNum = CoopRankList.Count + 1
+                        });
+                    }
+                    nRankRecord = rankInfo.iListCount;
+                    if (UIRank.Instance != null)
+                    {
+                        UIRank.Instance.InitItem();
                     }
                 }
                 break;

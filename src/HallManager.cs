@@ -308,6 +308,7 @@ public class HallManager : CommonBase
     {
         //开启家族系统
         StartCoroutine(StartFamilyServer());
+        FamilyServer.Instance.StartFHeartBeat();
         if (DicGameRoomList.Count <= 0)
         {
             Loading.Instance.ShowLoadingMsg("正在获取游戏列表", "获取游戏列表超时！");

@@ -90,8 +90,8 @@ public class HallUIManager : MonoBehaviour
     public void ShowEmailNotify()
     {
         GameObject notify = transform.FindChild("Obj_EmailNotify").gameObject;
+        notify.transform.FindChild("UILbl_EmailNum").GetComponent<UILabel>().text = "您有" + HallManager.EmaiNotify.iUnReadCount + "封未读邮件";
         notify.SetActive(HallManager.EmaiNotify.iUnReadCount > 0);
-        notify.GetComponentInChildren<UILabel>().text = "您有" + HallManager.EmaiNotify.iUnReadCount + "封未读邮件";
     }
 
     /// <summary>
@@ -160,6 +160,12 @@ public class HallUIManager : MonoBehaviour
         File.WriteAllBytes(zipFile, loader.www.bytes);
         UpdateInstall.InstallDiretory = CommonManager.GetHallDirectory() + gameID + "/";
         new UpdateInstall(zipFile).Install();
+        //zip 里的文件没有执行权限，Windows 之外要加上才能启动游戏
+        string gameExe = UpdateInstall.InstallDiretory + gameID + ".exe";
+        if (!OperatingSystem.IsWindows() && File.Exists(gameExe))
+        {
+            File.SetUnixFileMode(gameExe, File.GetUnixFileMode(gameExe) | UnixFileMode.UserExecute);
+        }
 
         DownLoadDoneList.Add(gameID);
         DicWWWDownLoader.Remove(gameID);
@@ -176,6 +182,7 @@ public class HallUIManager : MonoBehaviour
     public void ShowRank()
     {
         transform.FindChild("Obj_Rank").gameObject.SetActive(true);
+        FamilyServer.Instance.GetFamilyRank();
     }
 
     /// <summary>

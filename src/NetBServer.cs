@@ -259,6 +259,7 @@ public class NetBServer : MonoBehaviour
                     //f 服务器
                     NetManager.FServerManager.FServerIP = CommonManager.ByteArrayToString(BCenterMsg.m_strFriendGwIPAddr);
                     NetManager.FServerManager.FServerPort = BCenterMsg.m_iFriendGwPort;
+                    NetManager.FServerManager.ConnnectFServer();
                     // The B connection is closed once the addresses are received.
                     // ConnectBServerSuccess runs after that.
                     BServerSocket.CloseSocket(true);

@@ -43,11 +43,10 @@ public class NetController : MonoBehaviour
 
     void Awake()
     {
-        // FServerManager is not initialised here; its Init must be called elsewhere before
-        // FServerSocket is used.
         BServerManager.Init(this);
         ZServerManager.Init(this);
         WServerManager.Init(this);
+        FServerManager.Init(this);
     }
 
     /// <summary>

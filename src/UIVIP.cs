@@ -124,6 +124,7 @@ public class UIVIP : MonoBehaviour
 
     void OnBtnPayPress()
     {
+        CommonManager.OpenMemberWebUrl(ConfigInfo.URL_PAY);
     }
 
     void OnBtnClosePress()

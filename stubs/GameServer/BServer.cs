@@ -19,6 +19,7 @@ namespace StandIn
                 m_strMainserverIPAddrCnc = Bytes("127.0.0.1", 20),
                 m_iMainserverPortCnc = ZPort,
                 m_strFriendGwIPAddr = Bytes("127.0.0.1", 20),
+                m_iFriendGwPort = FPort,
                 m_strDownLoadUpdatepADDR = Bytes(HttpUrl + "update", 128),
             };
             client.SendStruct(102, 0, centre);

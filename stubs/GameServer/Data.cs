@@ -20,6 +20,7 @@ namespace StandIn
         public string BankPassword = "888888";
         public int Vip;
         public int Master;
+        public List<uint> ControlGames = new List<uint>();     //master: the games whose config it may read
         public int Agency;
         public Dictionary<int, int> Props = new Dictionary<int, int>();
         public string Signature = "";

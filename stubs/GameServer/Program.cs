@@ -1,4 +1,4 @@
-// The stand-in game server's program: B, Z, W and HTTP on 127.0.0.1 from data.json, and a small
+// The stand-in game server's program: B, Z, W, F and HTTP on 127.0.0.1 from data.json, and a small
 // operator console on stdin (type "help").
 using System;
 using System.IO;
@@ -16,7 +16,7 @@ namespace StandIn
                 return;
             }
             server.Start();
-            Console.WriteLine("game server: B " + server.BPort + ", Z " + server.ZPort + ", HTTP " + server.HttpUrl);
+            Console.WriteLine("game server: B " + server.BPort + ", Z " + server.ZPort + ", F " + server.FPort + ", HTTP " + server.HttpUrl);
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
             {

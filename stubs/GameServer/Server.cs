@@ -1,4 +1,4 @@
-// The stand-in game server (B, Z and W over TCP, HTTP for the config and the web service), all on
+// The stand-in game server (B, Z, W and F over TCP, HTTP for the config and the web service), all on
 // 127.0.0.1. It uses the hall's own structs and DataParse, so both sides share one protocol
 // definition; every reply is computed from what clients send and the data in memory.
 using System;
@@ -12,9 +12,9 @@ using System.Threading.Tasks;
 
 namespace StandIn
 {
-    public enum Kind { B, Z, W }
+    public enum Kind { B, Z, W, F }
 
-    /// <summary>One TCP connection of a client to B, Z or a W room.</summary>
+    /// <summary>One TCP connection of a client to B, Z, a W room or F.</summary>
     public class Client
     {
         public Socket Socket;
@@ -57,6 +57,7 @@ namespace StandIn
         public int ZPort { get { return PortBase + 1; } }
         public int HttpPort { get { return PortBase + 2; } }
         public string HttpUrl { get { return "http://127.0.0.1:" + HttpPort + "/"; } }
+        public int FPort { get { return PortBase + 3; } }
 
         public StandInServer(string dataFile, int portBase = 0)
         {
@@ -68,6 +69,7 @@ namespace StandIn
         {
             Listen(BPort, Kind.B, null);
             Listen(ZPort, Kind.Z, null);
+            Listen(FPort, Kind.F, null);
             foreach (Room room in Data.Rooms.Where(r => r.Port > 0).GroupBy(r => r.Port).Select(g => g.First()))
             {
                 Listen(PortBase + (int)room.Port, Kind.W, room);
@@ -158,12 +160,17 @@ namespace StandIn
 
         void Handle(Client client, NetMessageHead head, byte[] body)
         {
-            if (head.dwMainID == 1 && head.dwAssistantID == 1) return;     //heartbeat: never answered with 1/1
+            if (head.dwMainID == 1 && head.dwAssistantID == 1)      //heartbeat: only F answers it with 1/1
+            {
+                if (client.Kind == Kind.F) client.Send(1, 1);
+                return;
+            }
             switch (client.Kind)
             {
                 case Kind.B: HandleB(client, head, body); break;
                 case Kind.Z: HandleZ(client, head, body); break;
                 case Kind.W: HandleW(client, head, body); break;
+                case Kind.F: HandleF(client, head, body); break;
             }
         }
 

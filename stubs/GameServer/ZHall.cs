@@ -1,6 +1,6 @@
 // Stand-in Z server, hall services: the honour board, the settlement of a game cut off by a
-// disconnect, the prize wheel, and the pushes an operator triggers (marquee, mail); over HTTP the
-// notices and the web service's user calls (the motto).
+// disconnect, the prize wheel, a master's controlled games, and the pushes an operator triggers
+// (marquee, mail); over HTTP the notices and the web service's user calls (the motto).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,6 +30,10 @@ namespace StandIn
                 case 16777223:  //prize wheel: 80 config, 81 spin
                     if (head.dwAssistantID == 80) SendWheel(client);
                     else if (head.dwAssistantID == 81) Spin(client, user);
+                    return true;
+                case 16777247:  //a master's controlled games
+                    if (head.dwAssistantID == 8 && user.Master == 1)
+                        client.Send(16777247, 8, 0, Join(new[] { Count(user.ControlGames.Count) }.Concat(user.ControlGames.Select(id => DataParse.StructToBytes(new GetControlGameList { gameID = id }))).ToArray()));
                     return true;
             }
             return false;

@@ -57,8 +57,11 @@ public class HallTests
         run.Do("click Parent_GameItem/item5");
         run.WaitFor("UILbl_DownloadNote [\"游戏下载中\"]");
         run.WaitFor("UILbl_GameName [\"连连看\"]");
-
-        Assert.True(File.Exists(Path.Combine(run.Install, "20200100", "20200100.exe")));
+        run.Do("wait 0.6");
+        run.Do("click UIRoomManager/UIBtn_EnterRoom");
+        run.WaitFor("UILbl_RoomName [\"连连看新手场\"]");
+        run.Do("click DeskItem_2[0]/UIDeskSeatArrays_0");
+        run.WaitFor("game: 8/0 1505 room 连连看新手场 game 连连看 id 20200100");
     }
 
     [Fact]

@@ -130,6 +130,8 @@ public class LoginTests
         run.Do("type UIInput_NewPassword pass5678");
         run.Do("click UIBtn_OK");
         run.WaitFor("请您先同意条款");
+        run.Do("click UIBtn_BackClose");
+        Assert.True(run.Never("UIInput_NewLoginName", 1));
     }
 
     [Fact]

@@ -176,6 +176,8 @@ public class MoneyTests
         LoginAs(run, "player01", "玩家一");
         run.Do("click UIBtn_VIP");
         run.WaitFor("UILbl_Level [\"w\"]");
+        run.Do("click Hall_VIP/UIBtn_Pay");
+        run.WaitFor("%2fpay%2f");
         run.Do("click UIBtn_GoldOpen");
         run.WaitFor("你现在还不是VIP会员");
 

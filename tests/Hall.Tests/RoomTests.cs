@@ -85,7 +85,7 @@ public class RoomTests
         run.Do("click UITopInfo/UIBtn_Family");
         Assert.True(run.Never("Obj_FamilyRedPoint", 1));
         File.AppendAllText(Path.Combine(run.Install, "Client_FamilyExe", "family.in"), "join 0\n");
-        run.WaitFor("Obj_JoinFamilyTishi");
+        run.WaitFor("Obj_JoinFamilyTishi [\"您还没有加入家族\"]");
     }
 
     [Fact]
@@ -298,7 +298,7 @@ public class RoomTests
         gm.WaitFor("UILbl_NickName [\"玩家一\"]");
         gm.WaitFor("UILbl_DeskNo [\"2\"]");
         gm.Do("click Paren_Item/Pre_Item[1]/UIBtn_Join");
-        Printed(gm, "game: 10/2 907 user 1003 管理员 desk 2 station 1");
+        Printed(gm, "game: 10/2 907 user 1003 管理员 desk 2 station 1", "game: 50331683/9 20");
     }
 
     [Fact]

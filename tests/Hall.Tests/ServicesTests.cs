@@ -81,6 +81,9 @@ public class ServicesTests
 
         Assert.Equal("mail notice sent to player01", run.Server.Command("mail player01 3"));
         run.WaitFor("UILbl_EmailNum [\"您有3封未读邮件\"]");
+        run.Server.Command("mail player01 0");
+        Assert.True(run.Never("UILbl_EmailNum", 1));
+        Assert.DoesNotContain("ShowEmailNotify", run.Log);
         Assert.Equal("nobody is not logged in", run.Server.Command("mail nobody 3"));
     }
 
@@ -146,6 +149,7 @@ public class ServicesTests
         rank = rank.Substring(rank.LastIndexOf("Obj_Rank"));
         Assert.Contains("UILbl_NickName [\"玩家一\"]", rank);
         Assert.Contains("UILbl_Money [\"50000\"]", rank);
+        Assert.Equal(new[] { "管理员 80000 1 ", "玩家一 50000 2 今天手气不错", "玩家二 30000 3 ", "穷小子 10 4 " }, RankRows(run));
         run.Do("click UIBtn_EditSing");
         run.WaitFor("UIInput_Sing [input \"今天手气不错\"]");
         run.Do("type UIInput_Sing 一把清台+=/");
@@ -157,9 +161,19 @@ public class ServicesTests
         run.Do("click UIBtn_EditSing");
         run.WaitFor("UIInput_Sing [input \"一把清台+=/\"]");
         Assert.Equal("一把清台+=/", run.Server.Data.Accounts.First(a => a.Name == "player01").Signature);
+        Assert.Equal("玩家一 50000 2 一把清台+=/", RankRows(run)[1]);
 
         run.Do("type UIInput_Sing " + new string('长', 31));
         run.Do("click UIBtn_EditOK");
         run.WaitFor("修改失败，个性签名不能超过30个字");
+    }
+
+    /// <summary>The ranking's rows as shown: nickname, coins, place and motto.</summary>
+    static string[] RankRows(HallRun run)
+    {
+        run.WaitFor("obj_Rank_Item(Clone)");
+        string screen = run.LastScreen();
+        return Regex.Matches(screen.Substring(screen.LastIndexOf("obj_Paren_Item")), @"UILbl_NickName \[""(.*)""\]\s+UILbl_Money \[""(\d+)""\]\s+UILbl_Rank \[""(\d+)""\]\s+UILbl_Sing \[""(.*)""\]")
+            .Select(m => m.Groups[1].Value + " " + m.Groups[2].Value + " " + m.Groups[3].Value + " " + m.Groups[4].Value).ToArray();
     }
 }
