@@ -339,9 +339,8 @@ public class FamilyServer : MonoBehaviour
             case 16777264:
                 if (head.dwAssistantID == 0x42)
                 {
-                    MSG_S_CoopRankList rankInfo = DataParse.BytesToStruct<MSG_S_CoopRankList>(remainingData);
-                    byte[] itemData = new byte[remainingData.Length - 4];
-                    Array.Copy(remainingData, 4, itemData, 0, itemData.Length);
+                    byte[] itemData;
+                    MSG_S_CoopRankList rankInfo = DataParse.BytesToStruct<MSG_S_CoopRankList>(DataParse.ReceiveData(remainingData, out itemData, 4));
                     foreach (sOneCoopRankItem item in DataParse.ByteListToStructList<sOneCoopRankItem>(itemData))
                     {
                         if (item.iID == 0)

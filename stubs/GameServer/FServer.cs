@@ -14,7 +14,7 @@ namespace StandIn
             List<sOneCoopRankItem> items = Data.Accounts.OrderByDescending(a => a.Money).Select((a, i) => RankItem(i + 1, a)).ToList();
             Account user = Data.Accounts.FirstOrDefault(a => a.Id == request.iUserID);
             if (user != null) items.Add(RankItem(0, user));
-            client.Send(16777264, 0x42, 0, Join(new[] { Count(items.Count) }.Concat(items.Select(r => DataParse.StructToBytes(r))).ToArray()));
+            client.Send(16777264, 0x42, 0, Counted(items));
         }
 
         static sOneCoopRankItem RankItem(int id, Account account)

@@ -219,5 +219,12 @@ namespace StandIn
         {
             return BitConverter.GetBytes(count);
         }
+
+        /// <summary>A list body: the count, then the records.</summary>
+        static byte[] Counted<T>(IEnumerable<T> records) where T : struct
+        {
+            List<byte[]> parts = records.Select(r => DataParse.StructToBytes(r)).ToList();
+            return Join(new[] { Count(parts.Count) }.Concat(parts).ToArray());
+        }
     }
 }

@@ -179,7 +179,7 @@ namespace StandIn
             for (int i = 0; i == 0 || i < mine.Count; i += 10)
             {
                 List<MSG_GET_JianDao_Record> part = mine.Skip(i).Take(10).ToList();
-                client.Send(102, NetConstDefine.ASS_GET_JIANDAO_RECORD, i + 10 >= mine.Count ? 2u : 1u, Join(new[] { Count(part.Count) }.Concat(part.Select(r => DataParse.StructToBytes(r))).ToArray()));
+                client.Send(102, NetConstDefine.ASS_GET_JIANDAO_RECORD, i + 10 >= mine.Count ? 2u : 1u, Counted(part));
             }
         }
     }

@@ -33,7 +33,7 @@ namespace StandIn
                     return true;
                 case 16777247:  //a master's controlled games
                     if (head.dwAssistantID == 8 && user.Master == 1)
-                        client.Send(16777247, 8, 0, Join(new[] { Count(user.ControlGames.Count) }.Concat(user.ControlGames.Select(id => DataParse.StructToBytes(new GetControlGameList { gameID = id }))).ToArray()));
+                        client.Send(16777247, 8, 0, Counted(user.ControlGames.Select(id => new GetControlGameList { gameID = id })));
                     return true;
             }
             return false;
