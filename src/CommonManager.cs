@@ -204,7 +204,7 @@ public class CommonManager
             }
         }
         string backString = sb.ToString();
-        return backString.Substring(0, backString.Length - 1);
+        return backString.TrimEnd('.');
     }
 
     #region 根据ip字符串获取连接IP
@@ -444,7 +444,7 @@ public class CommonManager
             BornTag = user.BornTag, ///< 生肖
             BloodTag = user.BloodTag, ///< 血型
 
-            szCountry = StringToUnicodeByteArray(user.szNickName, 64),        ///< 国
+            szCountry = StringToUnicodeByteArray(user.szCountry, 64),        ///< 国
             szProvince = StringToUnicodeByteArray(user.szProvince, 122),       ///< 省
             szCity = StringToUnicodeByteArray(user.szCity, 122),          ///< 城市
             szGameSign = StringToUnicodeByteArray(user.szGameSign, 122),       ///< 游戏宣言
@@ -549,12 +549,14 @@ public class CommonManager
         if (!File.Exists(xmlFilePath))
             return string.Empty;
 
-        FileStream fs = new FileStream(xmlFilePath, FileMode.Open);
-        StreamReader reader = new StreamReader(fs, Encoding.GetEncoding("GBK"), true);
-        //Encoding.GetEncoding("GBK") 不能用在IOS上
-        string xmlDates = reader.ReadToEnd();
-        fs.Close();
-        return xmlDates;
+        using (FileStream fs = new FileStream(xmlFilePath, FileMode.Open))
+        {
+            StreamReader reader = new StreamReader(fs, Encoding.GetEncoding("GBK"), true);
+            //Encoding.GetEncoding("GBK") 不能用在IOS上
+            string xmlDates = reader.ReadToEnd();
+            fs.Close();
+            return xmlDates;
+        }
     }
 
     public static string XmlDataPath()
@@ -600,7 +602,7 @@ public class CommonManager
     ///< 游戏比赛模式
     public static bool IsMatchGame(uint uRoomRule)
     {
-        return (uRoomRule & Constant.GRR_UNITY3D) == 0 ? false : true;
+        return (uRoomRule & Constant.GRR_MATCH_REG) == 0 ? false : true;
     }
     ///< 玩家点击快速开始后，系统会自动为其安排坐椅
     public static bool IsAutoSit(uint uRoomRule)
@@ -712,6 +714,21 @@ public class CommonManager
         System.Security.Cryptography.ICryptoTransform cTransform = rDel.CreateDecryptor();
         byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
         return System.Text.Encoding.UTF8.GetString(resultArray);
+    }
+
+    //加密 本地保存的账号密码，Decrypt 解密
+    public static string Encrypt(string toEncrypt)
+    {
+        byte[] key = System.Text.Encoding.UTF8.GetBytes(ConfigInfo.ConfigKey);
+        byte[] toEncryptArray = System.Text.Encoding.UTF8.GetBytes(toEncrypt);
+
+        System.Security.Cryptography.RijndaelManaged rDel = new System.Security.Cryptography.RijndaelManaged();
+        rDel.Key = key;
+        rDel.Mode = System.Security.Cryptography.CipherMode.ECB;
+        rDel.Padding = System.Security.Cryptography.PaddingMode.PKCS7;
+        System.Security.Cryptography.ICryptoTransform cTransform = rDel.CreateEncryptor();
+        byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+        return Convert.ToBase64String(resultArray);
     }
 
 

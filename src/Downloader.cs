@@ -92,6 +92,11 @@ public class Downloader
     /// <param name="e"></param>
     private void OnDownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
     {
+        //下载出错或取消时不安装，也不记为已下载
+        if (e.Error != null || e.Cancelled)
+        {
+            return;
+        }
         CurrentState = 1;
 
         string localTempPath = HallDirectory + CurFileName;

@@ -79,7 +79,7 @@ public struct MSG_GP_R_LogonResult
 public struct MSG_C_REG_QUICK
 {
     [MyType(20)] public byte[] szName;
-    [MyType(20)] public byte[] nickName;
+    [MyType(61)] public byte[] nickName;
     [MyType(50)] public byte[] szMD5Pass;
     public byte bBoy;
     [MyType(128)] public byte[] szToken;                        //机器标识
@@ -89,7 +89,7 @@ public struct MSG_C_REG_QUICK
     public MSG_C_REG_QUICK(int a) : this()
     {
         szName = new byte[20];
-        nickName = new byte[20];
+        nickName = new byte[61];
         szMD5Pass = new byte[50];
         szToken = new byte[128];
     }

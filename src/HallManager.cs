@@ -929,7 +929,7 @@ public class HallManager : CommonBase
                 userNamePwdStringBuilder.Append(kvp.Key + "&" + kvp.Value + "|");
             }
             userNamePwdStringBuilder.Append(LoginName + "&" + userPwd);
-            PlayerPrefs.SetString(Key_UserNamePWDList, userNamePwdStringBuilder.ToString());
+            PlayerPrefs.SetString(Key_UserNamePWDList, CommonManager.Encrypt(userNamePwdStringBuilder.ToString()));
             DicUserNamePwd.Add(LoginName, userPwd);
 
             FlashUserInfo();

@@ -604,8 +604,8 @@ public class Loading : MonoBehaviour
 		WindowManager.ClientToScreen(WindowManager.GetForegroundWindow(), ref pos);
 		SOPEN_WEB_DLG msg = new SOPEN_WEB_DLG();
 		msg.btShow = 1;
-		msg.iShowPosX = 450;
-		msg.iShowPosY = 450;
+		msg.iShowPosX = pos.x;
+		msg.iShowPosY = pos.y;
 		msg.szTitleName = CommonManager.StringToByteArray(titleName, 512);
 		msg.szUrl = CommonManager.StringToByteArray(url, 512);
 		FamilyServer.Instance.SendData<SOPEN_WEB_DLG>(msg, (uint)0xFFFF0003, (uint)6);
@@ -741,8 +741,9 @@ public class Loading : MonoBehaviour
 			{
 				string gameName = ConfigInfo.WindowTitle;
 				string installPath = CommonManager.GetHallDirectory().Substring(0, CommonManager.GetHallDirectory().Length - 1);
-				string newVersion = CommonManager.TrimByteString(CommonManager.ByteArrayToString(NetBServer.Instance.BCenterMsg.m_strDownLoadUpdatepADDR)) + "/update_version.txt?xRand=" + UnityEngine.Random.Range(1f, 10000000000f);
-				string exeParams = "-n " + QuoteArg(gameName) + " -s " + QuoteArg(installPath) + " -v " + QuoteArg(exeVersion) + " -ul " + QuoteArg(newVersion) + " -uv " + QuoteArg(newVersion) + " -sm 1";
+				string updateLink = CommonManager.TrimByteString(CommonManager.ByteArrayToString(NetBServer.Instance.BCenterMsg.m_strDownLoadUpdatepADDR));
+				string newVersion = updateLink + "/update_version.txt?xRand=" + UnityEngine.Random.Range(1f, 10000000000f);
+				string exeParams = "-n " + QuoteArg(gameName) + " -s " + QuoteArg(installPath) + " -v " + QuoteArg(exeVersion) + " -ul " + QuoteArg(updateLink) + " -uv " + QuoteArg(newVersion) + " -sm 1";
 				Debug.Log(" CheckIsNeedUpdate exeParams:" + exeParams + " fullVersion:" + fullVersion + " m_strGameSerialNO:" + NetBServer.Instance.BCenterMsg.m_strGameSerialNO); 
 
 				try

@@ -132,6 +132,7 @@ public class Test : MonoBehaviour
 				if(!string.IsNullOrEmpty(getData.error))
 				{
 						Debug.LogError("  GetVersion:" +getData.error);
+						yield break;
 				}
 
 				string xmlData =  getData.text.Trim();
@@ -269,7 +270,7 @@ public class Test : MonoBehaviour
 		/// </summary>
 		void OnGUI()
 		{
-			Vector3 relaPosition = Camera.main.WorldToScreenPoint(Input.mousePosition);
+			Vector3 relaPosition = Input.mousePosition;
 
 			string logStr = "mouseX:" + relaPosition.x + " mouseY:" + relaPosition.y+ " width:" + Screen.width+ " height:" + Screen.height;
 

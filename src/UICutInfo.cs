@@ -57,7 +57,7 @@ public class UICutInfo : MonoBehaviour
         // The result and win/loss labels are optional in the prefab and skipped when not assigned.
         if (UILbl_Result != null)
         {
-            UILbl_Result.text = CommonManager.ByteArrayToString(msg.szGameResult);
+            UILbl_Result.text = CommonManager.TrimByteString(CommonManager.ByteArrayToString(msg.szGameResult));
         }
         if (UIlbl_LostWin != null) 
         {

@@ -101,6 +101,7 @@ public class UIDesk : MonoBehaviour
         TargetLocalPos = Vector3.zero;
         TargetClipOffset = Vector3.zero;
         MoveSpeed = 0;
+        TimeLeft = 0;
         CanButtonMove = false;
 
         # region 牌桌布局

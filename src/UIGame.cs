@@ -418,6 +418,11 @@ public class UIGame : MonoBehaviour
                     {
                         gameInfo = GameInfoList[0];
                     }
+                    // A page jump brings in the games of the chosen page instead.
+                    if (MoveNum > 0)
+                    {
+                        gameInfo = GameInfoList[CurrentGameIndex];
+                    }
 
                     CreateGameItem(gameInfo, New_MoveInfos.Length - 1);
                 }
@@ -439,6 +444,10 @@ public class UIGame : MonoBehaviour
                     else
                     {
                         gameInfo = GameInfoList[GameInfoList.Count-1];
+                    }
+                    if (MoveNum > 0)
+                    {
+                        gameInfo = GameInfoList[CurrentGameIndex];
                     }
                     CreateGameItem(gameInfo, 0);
                 }

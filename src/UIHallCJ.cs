@@ -219,7 +219,10 @@ public class UIHallCJ : MonoBehaviour
 
     void OnCJOpen()
     {
-        // The start sound plays after 0.5 s and the server request is sent after 1 s.
+        // The start sound plays after 0.5 s and the server request is sent after 1 s; a second
+        // click before then sends no second request.
+        if (IsInvoking("OpenReward"))
+            return;
         Invoke("PlayStart", 0.5f);
         Invoke("OpenReward", 1f);
     }

@@ -35,9 +35,11 @@ public class UIHallLogin : MonoBehaviour {
         yield return new WaitForEndOfFrame();
 
         HallManager.DicUserNamePwd.Clear();
-        // The stored list has the form "name&password|name&password|..."; empty segments between
-        // separators are skipped.
+        // The stored list, encrypted, has the form "name&password|name&password|..."; empty
+        // segments between separators are skipped. A list saved in plain text by an older version
+        // is read as it is and saved encrypted at the next login.
         string userNamePwdList = CommonManager.GetStringPlayerPrefs(HallManager.Key_UserNamePWDList, string.Empty);
+        try { userNamePwdList = CommonManager.Decrypt(userNamePwdList); } catch (System.Exception) { }
         if (!string.IsNullOrEmpty(userNamePwdList))
         {
              string[] userNamePwds = userNamePwdList.Split('|');

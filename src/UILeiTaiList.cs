@@ -404,8 +404,11 @@ public class UILeiTaiList : MonoBehaviour {
 			return ;
 		}
 
-		// Typed numbers are one-based and converted to the zero-based bDeskNo before comparing.
-		tmp = (Convert.ToInt32 (searchInput.value) - 1).ToString ();
+		// Typed numbers are one-based and converted to the zero-based bDeskNo before comparing; a
+		// number too large for an int becomes -1, which matches no desk.
+		int deskNo;
+		int.TryParse (searchInput.value, out deskNo);
+		tmp = (deskNo - 1).ToString ();
 		// 更新界面
 		List<MSG_GR_DeskStation2> s = new List<MSG_GR_DeskStation2> ();
 		foreach (MSG_GR_DeskStation2 si in listSInfo)

@@ -280,7 +280,7 @@ public class UIRegist : MonoBehaviour
 		int.TryParse(agency, out agencyID); ;
 		//发送用户名、昵称、用户密码
 		byte[] tempLoginName = CommonManager.StringToByteArray(newLoginName, 20);
-		byte[] tempNewversionnickname = CommonManager.StringToByteArray(newversionnickname, 20);
+		byte[] tempNewversionnickname = CommonManager.StringToByteArray(newversionnickname, 61);
 		string tempPassword = string.Empty;
 		byte[] encryptBuffer = CommonManager.EncryptPwd(newPassword);
 		for (int i = 0; i < 16 && i < encryptBuffer.Length; i++)
@@ -379,6 +379,10 @@ public class UIRegist : MonoBehaviour
 				content = "                                          " + content;
 				Debug.Log("content:" + content);
 				Label_UserAgreement.text = content;
+			}
+			else
+			{
+				Loading.Instance.ShowNoteMsg(msg);
 			}
 		}
 	}

@@ -32,13 +32,13 @@ public class UIUserNameDelete : MonoBehaviour
             StringBuilder sb = new StringBuilder();
             foreach (KeyValuePair<string, string> keyValue in HallManager.DicUserNamePwd)
 	        {
-		        // Stored format is "name&password|" per entry with a trailing separator; an empty
-		        // dictionary saves an empty string.
+		        // Stored format, encrypted when saved, is "name&password|" per entry with a trailing
+		        // separator; an empty dictionary saves an empty list.
 		        sb.Append(keyValue.Key+"&"+keyValue.Value+"|");
 	        }        
 
             //保存拼接字符串
-            PlayerPrefs.SetString(HallManager.Key_UserNamePWDList, sb.ToString());
+            PlayerPrefs.SetString(HallManager.Key_UserNamePWDList, CommonManager.Encrypt(sb.ToString()));
             //重绘列表
             UIUserNameManager.HallLoginManager.ShowUserNameList();
         }

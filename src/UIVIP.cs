@@ -117,7 +117,7 @@ public class UIVIP : MonoBehaviour
             // If iNextLevelTreasure is 0 the float division gives infinity or NaN; e.g. 30
             // recharged of 100 needed gives 0.3.
             UISlider_NextVIP.value = (float)HallManager.RefrashVIPInfo.iRechangeNum / HallManager.RefrashVIPInfo.iNextLevelTreasure;
-            UILbl_NextLevelTishi.text = "再充值" + HallManager.RefrashVIPInfo.iNextLevelTreasure + "元宝，您将享受VIP" + HallManager.RefrashVIPInfo.iNexVipLevel + "特权！";
+            UILbl_NextLevelTishi.text = "再充值" + (HallManager.RefrashVIPInfo.iNextLevelTreasure - HallManager.RefrashVIPInfo.iRechangeNum) + "元宝，您将享受VIP" + HallManager.RefrashVIPInfo.iNexVipLevel + "特权！";
         }
     }
 

@@ -127,11 +127,11 @@ public class UIZhanjiList : MonoBehaviour
         }
 
         this.maxPage = page;
-        // Keeps the current page in range after the list shrinks; with 0 pages curPage becomes 0
-        // and the label shows "1/0".
-        if (this.curPage > this.maxPage)
+        // Keeps the current page in range after the list shrinks; with 0 pages curPage becomes -1,
+        // RefreshPage raises it to 0 and the label shows "1/0".
+        if (this.curPage >= this.maxPage)
         {
-            this.curPage = this.maxPage;
+            this.curPage = this.maxPage - 1;
         }
         this.RefreshPage(this.curPage);
     }

@@ -19,6 +19,7 @@ public class SUserBaseInfo
     public int StarTag;                         //星座
     public int BornTag;                         //生肖
     public int BloodTag;                        //血型
+    public string szCountry;
     public string szProvince;
     public string szCity;
     public string szGameSign;

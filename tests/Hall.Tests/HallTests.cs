@@ -32,6 +32,15 @@ public class HallTests
     }
 
     [Fact]
+    public void CarouselJumpsToAFarPage()
+    {
+        using HallRun run = InHall(data: d => { for (uint i = 1; i <= 5; i++) d.Games.Add(new StandIn.Game { Id = 50000000 + i, Name = "游戏" + i, Sort = 1 }); });
+
+        run.Do("click Parent_Page/item2/MyToggle");
+        run.WaitFor("item11");
+    }
+
+    [Fact]
     public void EnteringAGameOpensItsRoomLevelsOrSaysItHasNone()
     {
         using HallRun run = InHall();
@@ -168,7 +177,7 @@ public class HallTests
     {
         using HallRun run = new HallRun(data => data.Serial = "BRITETRO.2.1");
 
-        string line = run.WaitFor("update.exe -n 电玩城 -s " + run.Install + "/Hall_Data/.. -v 0.0 -ul http://127.0.0.1:" + run.Server.HttpPort + "/update/update_version.txt?xRand=");
+        string line = run.WaitFor("update.exe -n 电玩城 -s " + run.Install + "/Hall_Data/.. -v 0.0 -ul http://127.0.0.1:" + run.Server.HttpPort + "/update -uv http://127.0.0.1:" + run.Server.HttpPort + "/update/update_version.txt?xRand=");
         Assert.EndsWith(" -sm 1", line);
         Assert.True(run.Exited(10));
     }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 // Jobs 1-4 and 8: start, log in, saved accounts, register, licence check.
@@ -78,7 +79,19 @@ public class LoginTests
         Assert.True(run.Never("UILbl_UserName [\"player01\"]", 2));
         run.WaitFor("UILbl_UserName [\"player02\"]");
 
-        Assert.DoesNotContain("player01", File.ReadAllText(Path.Combine(run.Install, "Hall_Data", "PlayerPrefs.txt")));
+        Assert.DoesNotContain("player01", SavedAccounts(run));
+        run.Do("click UIToggle_RememberPass");
+        run.Do("click UIBtn_Login");
+        run.WaitFor("UILbl_NickName [\"玩家二\"]");
+        Assert.DoesNotContain("abc12345", File.ReadAllText(Path.Combine(run.Install, "Hall_Data", "PlayerPrefs.txt")));
+        Assert.Equal("player02&abc12345", SavedAccounts(run));
+    }
+
+    /// <summary>The saved accounts' list as the hall reads it back.</summary>
+    static string SavedAccounts(HallRun run)
+    {
+        string line = File.ReadAllLines(Path.Combine(run.Install, "Hall_Data", "PlayerPrefs.txt")).First(l => l.Contains("key_usernamepwdlist"));
+        return CommonManager.Decrypt(line.Split('\t')[2]);
     }
 
     [Fact]
@@ -93,14 +106,14 @@ public class LoginTests
         run.WaitFor("用户协议请遵守游戏规则，文明娱乐。\"]");
         run.Do("click UIBtn_AgreeAgreement");
         run.Do("type UIInput_NewLoginName player01");
-        run.Do("type UIInput_NickName 新玩家");
+        run.Do("type UIInput_NickName 新来的玩家新来的玩家新来");
         run.Do("type UIInput_NewPassword pass5678");
         run.Do("click UIBtn_OK");
         run.WaitFor("该用户名已存在，请重新输入！");
         run.Do("type UIInput_NewLoginName newuser01");
         run.Do("click UIBtn_OK");
 
-        run.WaitFor("UILbl_NickName [\"新玩家\"]");
+        run.WaitFor("UILbl_NickName [\"新来的玩家新来的玩家新来\"]");
     }
 
     [Fact]

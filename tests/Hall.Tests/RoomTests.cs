@@ -130,6 +130,12 @@ public class RoomTests
         Assert.Contains("MyToggle [[x]]", Shown(run, "UIDeskManager/Parent_Page/item1"));
         run.Do("hover DeskItem_3[0]/UIDeskSeatArrays_1");
         run.WaitFor("Obj_JoinTishi [\"点击加入\"]");
+        run.Do("click UIDeskManager/UIBtn_Left");
+        run.Do("click UIDeskManager/UIBtn_Return");     //while the desks still scroll
+        run.WaitFor("UIBtn_EnterRoom");
+        EnterRoom(run, "斗地主初级场");
+        run.Do("click UIDeskManager/UIBtn_Right");
+        Assert.Contains("MyToggle [[x]]", Shown(run, "UIDeskManager/Parent_Page/item1"));
     }
 
     [Fact]
