@@ -118,33 +118,37 @@ public class FamilyServer : MonoBehaviour
 
     void Update()
     {
-        // This drains at most 10 messages per frame so that a burst cannot stall a frame. For
-        // example, 12 queued messages drain as 10 then 1 then 1. 7 queued drain as 5 then 1 then
-        // 1.
-        if (MessageDataList.Count>10)
+        // 家族客户端的消息在 socket 线程里加进来，取消息时锁住列表
+        lock (MessageDataList)
         {
-            for (int i = 0; i < 10; i++)
+            // This drains at most 10 messages per frame so that a burst cannot stall a frame. For
+            // example, 12 queued messages drain as 10 then 1 then 1. 7 queued drain as 5 then 1 then
+            // 1.
+            if (MessageDataList.Count>10)
             {
-                // Always takes index 0, so messages are handled in arrival order. Removal comes
-                // after handling.
+                for (int i = 0; i < 10; i++)
+                {
+                    // Always takes index 0, so messages are handled in arrival order. Removal comes
+                    // after handling.
+                    byte[] data = MessageDataList[0];
+                    HandleReceiveData(data);
+                    MessageDataList.RemoveAt(0);
+                }
+            }else if (MessageDataList.Count > 5)
+            {
+                for (int i = 0; i < 5; i++)
+                {
+                    byte[] data = MessageDataList[0];
+                    HandleReceiveData(data);
+                    MessageDataList.RemoveAt(0);
+                }
+            }
+            else if (MessageDataList.Count>0)
+            {
                 byte[] data = MessageDataList[0];
                 HandleReceiveData(data);
                 MessageDataList.RemoveAt(0);
             }
-        }else if (MessageDataList.Count > 5)
-        {
-            for (int i = 0; i < 5; i++)
-            {
-                byte[] data = MessageDataList[0];
-                HandleReceiveData(data);
-                MessageDataList.RemoveAt(0);
-            }
-        }
-        else if (MessageDataList.Count>0)
-        {
-            byte[] data = MessageDataList[0];
-            HandleReceiveData(data);
-            MessageDataList.RemoveAt(0);
         }
         // A static flag lets other code or threads ask for a reconnect. The work is done here on
         // the main thread because it calls Invoke and CancelInvoke.
@@ -235,7 +239,11 @@ public class FamilyServer : MonoBehaviour
         // The listener is passed as AsyncState so the same socket can re-arm BeginAccept below.
         Socket listener = (Socket)ar.AsyncState;
         // Each new accept replaces ClientSocket, so only the most recent family client is sent to
-        // or checked by IsClientConnect.
+        // or checked by IsClientConnect. The one it replaces is closed.
+        if (ClientSocket != null)
+        {
+            ClientSocket.Close();
+        }
         ClientSocket = listener.EndAccept(ar);
         SocketClient client = new SocketClient(ClientSocket);
         Debug.Log("监听家族系统客户端成功！");
@@ -260,13 +268,29 @@ public class FamilyServer : MonoBehaviour
         if (aryRet.Length < 1)
         {
             Debug.Log("断开链接");
-            CloseSocket();
+            // 被新连接替换掉的旧连接断开时，不关闭当前的连接
+            if (client.Sock == ClientSocket)
+            {
+                CloseSocket();
+            }
             return;
         }
-        // Called on a socket thread, while Update reads the same list on the main thread. Each
-        // read is queued as one message with no frame splitting, and reads are capped at 2048
-        // bytes.
-        MessageDataList.Add(aryRet);
+        // Called on a socket thread, while Update reads the same list on the main thread, so the
+        // list is locked. Reads are capped at 2048 bytes: they are joined to what is left of the
+        // last one and cut into whole messages by the dwMessageSize at the start of each header.
+        byte[] data = new byte[client.RestData.Length + aryRet.Length];
+        client.RestData.CopyTo(data, 0);
+        aryRet.CopyTo(data, client.RestData.Length);
+        while (data.Length >= 24 && data.Length >= BitConverter.ToUInt32(data, 0))
+        {
+            // 长度小于消息头的按一个消息头切下，不会原地打转
+            byte[] message = DataParse.ReceiveData(data, out data, Math.Max(24, (int)BitConverter.ToUInt32(data, 0)));
+            lock (MessageDataList)
+            {
+                MessageDataList.Add(message);
+            }
+        }
+        client.RestData = data;
         // Re-arms the receive only after queueing, so there is never more than one read pending on
         // the buffer.
         client.SetupRecieveCallback(this);
@@ -671,10 +695,11 @@ public class FamilyServer : MonoBehaviour
         private Socket m_sock;  // 连接的客户端
 
         /// <summary>
-        /// One read is capped at 2048 bytes, and a larger message arrives split across several
-        /// queue entries.
+        /// One read is capped at 2048 bytes, and a larger message is put together from several
+        /// reads.
         /// </summary>
         private byte[] m_byBuff = new byte[2048];      // 接收数据缓存
+        public byte[] RestData = new byte[0];          // 还没凑成一条完整消息的数据
         private String m_strCode; // 编号，开房
 
         private String m_strIP;	// 远程连接用 IP

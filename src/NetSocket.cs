@@ -166,7 +166,12 @@ public class NetSocket
                     byte[] message = new byte[size];
                     Array.Copy(data, offset, message, 0, size);
                     offset += size;
-                    GetMessageList().Add(message);
+                    //F 服务器的消息和家族客户端的消息（socket 线程里加）在同一个列表里，加的时候锁住
+                    List<byte[]> list = GetMessageList();
+                    lock (list)
+                    {
+                        list.Add(message);
+                    }
                 }
                 pending = new MemoryStream();
                 pending.Write(data, offset, data.Length - offset);

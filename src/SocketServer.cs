@@ -34,27 +34,31 @@ public class SocketServer : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (MessageDataList.Count > 10)
+        // 游戏的消息在 socket 线程里加进来，取消息时锁住列表
+        lock (MessageDataList)
         {
-            for (int i = 0; i < 10; i++)
+            if (MessageDataList.Count > 10)
             {
-                HandleReceiveData(MessageDataList[0]);
-                MessageDataList.RemoveAt(0);
+                for (int i = 0; i < 10; i++)
+                {
+                    HandleReceiveData(MessageDataList[0]);
+                    MessageDataList.RemoveAt(0);
+                }
             }
-        }
 
-        else if (MessageDataList.Count > 5)
-        {
-            for (int i = 0; i < 5; i++)
+            else if (MessageDataList.Count > 5)
+            {
+                for (int i = 0; i < 5; i++)
+                {
+                    HandleReceiveData(MessageDataList[0]);
+                    MessageDataList.RemoveAt(0);
+                }
+            }
+            else if (MessageDataList.Count > 0)
             {
                 HandleReceiveData(MessageDataList[0]);
                 MessageDataList.RemoveAt(0);
             }
-        }
-        else if (MessageDataList.Count > 0)
-        {
-            HandleReceiveData(MessageDataList[0]);
-            MessageDataList.RemoveAt(0);
         }
     }
 
@@ -99,6 +103,11 @@ public class SocketServer : MonoBehaviour
     void OnConnectRequest(IAsyncResult ar)
     {
         Socket listener = (Socket)ar.AsyncState;
+        // 新的连接替换旧的连接，旧的关闭
+        if (ClientSocket != null)
+        {
+            ClientSocket.Close();
+        }
         ClientSocket = listener.EndAccept(ar);
         SocketClient clientInfo = new SocketClient(ClientSocket);
 
@@ -116,11 +125,28 @@ public class SocketServer : MonoBehaviour
         if (receivedData.Length <= 0)
         {
             Debug.Log("断开链接");
-            CloseSocket();
+            // 被新连接替换掉的旧连接断开时，不关闭当前的连接
+            if (clientInfo.Sock == ClientSocket)
+            {
+                CloseSocket();
+            }
             return;
         }
 
-        MessageDataList.Add(receivedData);
+        // 接在上次剩下的数据后面，按消息头的 dwMessageSize 切成一条条完整的消息，加的时候锁住列表
+        byte[] data = new byte[clientInfo.RestData.Length + receivedData.Length];
+        clientInfo.RestData.CopyTo(data, 0);
+        receivedData.CopyTo(data, clientInfo.RestData.Length);
+        while (data.Length >= 20 && data.Length >= BitConverter.ToUInt32(data, 0))
+        {
+            // 长度小于消息头的按一个消息头切下，不会原地打转
+            byte[] message = DataParse.ReceiveData(data, out data, Math.Max(20, (int)BitConverter.ToUInt32(data, 0)));
+            lock (MessageDataList)
+            {
+                MessageDataList.Add(message);
+            }
+        }
+        clientInfo.RestData = data;
         // 继续接收
         clientInfo.SetupRecieveCallback(this);
     }
@@ -228,11 +254,13 @@ public class SocketServer : MonoBehaviour
     }
     public void SendHeartBeat()
     {
-        if (ClientSocket == null)
+        // 断线在接收线程里把 ClientSocket 置空，先取到本地再用
+        Socket socket = ClientSocket;
+        if (socket == null)
         {
             return;
         }
-        if (HeartBeatLostCount > 5 || ClientSocket.Connected == false)
+        if (HeartBeatLostCount > 5 || socket.Connected == false)
         {
             CancelInvoke("SendHeartBeat");
             CloseSocket();
@@ -259,6 +287,10 @@ public class SocketServer : MonoBehaviour
             if (ClientSocket != null && ClientSocket.Connected)
             {
                 ClientSocket.Shutdown(SocketShutdown.Both);
+            }
+            // 已经断开（Connected 为 false）的也要关闭
+            if (ClientSocket != null)
+            {
                 ClientSocket.Close();
             }
         }
@@ -323,7 +355,7 @@ public class SocketServer : MonoBehaviour
         tmpHead.dwAssistantID = assistantID;
 
         byte[] headMsg = DataParse.StructToBytes(tmpHead);
-        if (mainId != 7 && assistantID != 1)
+        if (mainId != 7 || assistantID != 1)
         {
             Debug.Log(DateTime.Now.ToString() + "Send    " + "mainId:" + mainId + "    assistantID:" + assistantID);
         }
@@ -332,10 +364,12 @@ public class SocketServer : MonoBehaviour
 
     public void Async_Send(byte[] sendBuffer)
     {
-        if (ClientSocket != null && ClientSocket.Connected)
+        // 断线在接收线程里把 ClientSocket 置空，先取到本地再用
+        Socket socket = ClientSocket;
+        if (socket != null && socket.Connected)
         {
-            ClientSocket.BeginSend(sendBuffer, 0, sendBuffer.Length, SocketFlags.None,
-                        new AsyncCallback(SendCallback), ClientSocket);
+            socket.BeginSend(sendBuffer, 0, sendBuffer.Length, SocketFlags.None,
+                        new AsyncCallback(SendCallback), socket);
         }
     }
 
@@ -378,6 +412,7 @@ public class SocketServer : MonoBehaviour
         private int m_intPort;
         private DateTime m_dtLast;
         private byte[] m_byBuff = new byte[2048];
+        public byte[] RestData = new byte[0];   // 还没凑成一条完整消息的数据
 
         public SocketClient(Socket sock)
         {

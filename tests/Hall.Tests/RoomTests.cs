@@ -89,6 +89,28 @@ public class RoomTests
     }
 
     [Fact]
+    public void FamilyFramesInOneReadAreAllHandledAndAReconnectedHelperStays()
+    {
+        using HallRun run = new HallRun();
+        run.Login("player01");
+        Printed(run, "family: init user 1001");
+        string familyIn = Path.Combine(run.Install, "Client_FamilyExe", "family.in");
+        File.AppendAllText(familyIn, "send 4294901762/1, 4294901762/4\n");     //a ping and the red dot in one write
+        run.WaitFor("Obj_FamilyRedPoint");
+
+        //a restarted helper connects; the old link's end leaves the new one open
+        int port = int.Parse(System.Text.RegularExpressions.Regex.Match(run.Output, @"family: connected to (\d+)").Groups[1].Value);
+        using System.Net.Sockets.TcpClient helper = new System.Net.Sockets.TcpClient("127.0.0.1", port) { ReceiveTimeout = 10000 };
+        Assert.True(helper.GetStream().Read(new byte[24], 0, 24) > 0);
+        File.AppendAllText(familyIn, "quit\n");
+        Printed(run, "family: closed");
+        run.Do("click UITopInfo/UIBtn_Family");
+        Assert.True(run.Never("Obj_FamilyRedPoint", 1));
+        helper.GetStream().Write(DataParse.StructToBytes(new NetMessageHead { dwMessageSize = 24, dwMainID = 0xFFFF0002u, dwAssistantID = 4 }));
+        run.WaitFor("Obj_FamilyRedPoint");
+    }
+
+    [Fact]
     public void RoomLevelsChangeWithArrowsAndDots()
     {
         using HallRun run = InHall(data: d => d.Rooms[1].LessMoney = 0);
@@ -203,6 +225,19 @@ public class RoomTests
         Printed(run, "game: closed", "window: restored");
         run.WaitFor("Audio_BG [audio BGM1 volume 0.3 playing]");
         Assert.True(run.Never("Table6_Boy", 1));
+    }
+
+    [Fact]
+    public void GameFramesInOneReadAreAllHandled()
+    {
+        using HallRun run = InHall(install: GameArgs("--hand 0"));
+        OpenGame(run, "item0", "斗地主");
+        EnterRoom(run, "斗地主初级场");
+
+        run.Do("click DeskItem_3[0]/UIDeskSeatArrays_0");
+        Printed(run, "game: 9/1 20 begin");
+        File.AppendAllText(Path.Combine(run.Install, "10900500", "game.in"), "send 7/1, 180/10 2\n");      //a heartbeat and the move in one write
+        Printed(run, "game: 150/4 65 本局结算: 玩家一:100 本局服务费:5");
     }
 
     [Fact]
