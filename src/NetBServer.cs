@@ -236,8 +236,8 @@ public class NetBServer : MonoBehaviour
                     ServerAddress zAddress = new ServerAddress();
                     if (CommonManager.IsIPString(ip))
                     {
-                        IPAddress ipAddress =IPAddress.Parse(ip);
-                        zAddress.ServerIPAddress = ipAddress;
+                        // 解析不了的（比如全是 \0 的空字段）留空，Test_ConnectServer 会跳过
+                        IPAddress.TryParse(ip, out zAddress.ServerIPAddress);
                     }
                     else
                     {

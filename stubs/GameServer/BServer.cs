@@ -14,7 +14,7 @@ namespace StandIn
             {
                 m_is_haveZhuanZhang = 1,
                 m_strGameSerialNO = Bytes(Data.Serial, 50),
-                m_strMainserverIPAddr = Bytes("127.0.0.1", 20),
+                m_strMainserverIPAddr = Bytes(Data.MainServer, 20),
                 m_iMainserverPort = ZPort,
                 m_strMainserverIPAddrCnc = Bytes("127.0.0.1", 20),
                 m_iMainserverPortCnc = ZPort,

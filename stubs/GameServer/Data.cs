@@ -80,6 +80,7 @@ namespace StandIn
     {
         public int PortBase = 7100;
         public string Serial = "BRITETRO.0.0";
+        public string MainServer = "127.0.0.1";     //the centre message's main Z server ("": none, the gateway list has it)
         public string DataVersion = "1";
         public string Treaty = "";
         public int RegisterMoney = 1000;

@@ -38,6 +38,15 @@ public class LoginTests
     }
 
     [Fact]
+    public void CentreWithAnEmptyMainServerLogsInByTheGatewayList()
+    {
+        using HallRun run = new HallRun(data => data.MainServer = "");
+
+        run.Login("player01");
+        run.WaitFor("UILbl_NickName [\"玩家一\"]");
+    }
+
+    [Fact]
     public void LoginChecksAndServerRefusalsShowTheirTexts()
     {
         using HallRun run = new HallRun();
