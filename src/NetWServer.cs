@@ -926,9 +926,9 @@ public class NetWServer : MonoBehaviour
 						SendUserStandUp(userID);
 					}
 				}
-				// Only the lower bound of the station is checked here. A station of 255 would also
-				// pass this check.
-				if(DicDeskList.ContainsKey(go.iDeskNO) && go.iDeskStation >=0)
+				// The station must be a seat of the desk, so a station of 255 (not seated) is
+				// skipped.
+				if(DicDeskList.ContainsKey(go.iDeskNO) && go.iDeskStation >=0 && go.iDeskStation < DicDeskList[go.iDeskNO].DeskUsers.Length)
 				{
 					if(HallUIManager.Instance!= null)
 					{
@@ -1127,8 +1127,9 @@ public class NetWServer : MonoBehaviour
 			else
 			{
 				// Failed sits are retried after 2 seconds, up to 3 tries in all. The third failure
-				// shows the reason and resets the count. The retry goes through Invoke with the
-				// default 255 arguments, so the last desk is not preferred on a retry.
+				// shows the reason and resets the count. The retry goes through Invoke of
+				// InvokeQuickJoinDesk, which passes the default 255 arguments, so the last desk is
+				// not preferred on a retry.
 				SitErrorCount++;
 				if(SitErrorCount == 3)
 				{
@@ -1158,7 +1159,7 @@ public class NetWServer : MonoBehaviour
 				}
 				else
 				{
-					Invoke("QuickJoinDesk",2);
+					Invoke("InvokeQuickJoinDesk",2);
 				}
 			}
 			if(SitErrorCount == 3)
@@ -1328,9 +1329,9 @@ public class NetWServer : MonoBehaviour
 	{
 		// Any pending retry is cancelled, so a manual call and a scheduled retry do not both send
 		// a sit.
-		if(IsInvoking("QuickJoinDesk"))
+		if(IsInvoking("InvokeQuickJoinDesk"))
 		{
-			CancelInvoke("QuickJoinDesk");
+			CancelInvoke("InvokeQuickJoinDesk");
 		}
 		List<DeskInfo> deskUserCount = new List<DeskInfo>(); 
 		// DicDeskList is read by index 0 to Count - 1, which matches the keys the login step
@@ -1426,6 +1427,12 @@ public class NetWServer : MonoBehaviour
 			Loading.Instance.ShowBoxMsg("搓桌失败，桌子人数或已满，请稍后再加！",delegate() {
 			},true);
 		}
+	}
+
+	//Invoke 调不了带参数的方法，坐下失败后的重试从这里调
+	private void InvokeQuickJoinDesk()
+	{
+		QuickJoinDesk();
 	}
 	
 	private void StartGame(int port)

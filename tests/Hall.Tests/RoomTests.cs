@@ -241,6 +241,18 @@ public class RoomTests
     }
 
     [Fact]
+    public void RefusedSitIsRetriedThenExplained()
+    {
+        using HallRun run = InHall();
+        OpenGame(run, "item0", "斗地主");
+        EnterRoom(run, "斗地主初级场");
+
+        User(run.Server.Data, "player01").Money = 50;       //spent elsewhere: the server refuses each sit
+        run.Do("click DeskItem_3[0]/UIDeskSeatArrays_0");
+        run.WaitFor("搓桌失败，游戏币不足！");
+    }
+
+    [Fact]
     public void SeatsMapToSpritesForEachDeskSize()
     {
         //a desk of each size, full of bots: the layout parent and each seat's sprite; 7 seats has no layout
