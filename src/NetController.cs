@@ -56,8 +56,12 @@ public class NetController : MonoBehaviour
     /// <param name="serverType"></param>
     public void Test_ConnectServer(List<ServerAddress> ipAddressList,ServerTypes serverType)
     {
-        // Clears the race list, which drops references to any sockets from a previous race still
-        // in progress.
+        // Sockets from a previous race still in progress are closed before the list is cleared,
+        // so their later connect does not report success into this race.
+        for (int i = 0; i < NetSocketList.Count; i++)
+        {
+            NetSocketList[i].CloseSocket(true);
+        }
         NetSocketList.Clear();
         HasConnectSuccess = false;
         //测试在同一时间连接，连接成功后将其他的断开连接

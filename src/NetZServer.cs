@@ -437,12 +437,11 @@ public class NetZServer : MonoBehaviour
                     for (int i = 0; i < structs.Count; i++)
                     {
                         MSG_MAQ_MSG mqMsgStruct = structs[i];
-                        // A negative area ID applies to every area. A record for another area
-                        // returns from the whole handler, so no record after it in this batch is
-                        // processed.
+                        // A negative area ID applies to every area. A record for another area is
+                        // skipped, and the records after it in this batch are still processed.
                         if (mqMsgStruct.iAreaID >= 0 && (mqMsgStruct.iAreaID != ConfigInfo.AreaID))
                         {
-                            return;
+                            continue;
                         }
                         // Only show types 0 and 2 go to the scrolling list.
                         if (mqMsgStruct.iShowType == 0 || mqMsgStruct.iShowType == 2)
