@@ -31,6 +31,24 @@ public static class DataParse
         return head;
     }
 
+    /// <summary>
+    /// 接在上次剩下的数据 rest 后面，按每个消息头开头的 dwMessageSize 切出完整的消息；不够一条的留在 rest。
+    /// 长度小于消息头的按一个消息头切下，不会原地打转
+    /// </summary>
+    public static List<byte[]> CutMessages(ref byte[] rest, byte[] received, int headLength)
+    {
+        byte[] data = new byte[rest.Length + received.Length];
+        rest.CopyTo(data, 0);
+        received.CopyTo(data, rest.Length);
+        List<byte[]> messages = new List<byte[]>();
+        while (data.Length >= headLength && data.Length >= BitConverter.ToUInt32(data, 0))
+        {
+            messages.Add(ReceiveData(data, out data, Math.Max(headLength, (int)BitConverter.ToUInt32(data, 0))));
+        }
+        rest = data;
+        return messages;
+    }
+
     public static void MemCpy(byte[] dest, byte[] src, int destOffset, int srcOffset, int length)
     {
         Array.Copy(src, srcOffset, dest, destOffset, length);

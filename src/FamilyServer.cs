@@ -278,19 +278,11 @@ public class FamilyServer : MonoBehaviour
         // Called on a socket thread, while Update reads the same list on the main thread, so the
         // list is locked. Reads are capped at 2048 bytes: they are joined to what is left of the
         // last one and cut into whole messages by the dwMessageSize at the start of each header.
-        byte[] data = new byte[client.RestData.Length + aryRet.Length];
-        client.RestData.CopyTo(data, 0);
-        aryRet.CopyTo(data, client.RestData.Length);
-        while (data.Length >= 24 && data.Length >= BitConverter.ToUInt32(data, 0))
+        List<byte[]> messages = DataParse.CutMessages(ref client.RestData, aryRet, 24);
+        lock (MessageDataList)
         {
-            // 长度小于消息头的按一个消息头切下，不会原地打转
-            byte[] message = DataParse.ReceiveData(data, out data, Math.Max(24, (int)BitConverter.ToUInt32(data, 0)));
-            lock (MessageDataList)
-            {
-                MessageDataList.Add(message);
-            }
+            MessageDataList.AddRange(messages);
         }
-        client.RestData = data;
         // Re-arms the receive only after queueing, so there is never more than one read pending on
         // the buffer.
         client.SetupRecieveCallback(this);

@@ -134,19 +134,11 @@ public class SocketServer : MonoBehaviour
         }
 
         // 接在上次剩下的数据后面，按消息头的 dwMessageSize 切成一条条完整的消息，加的时候锁住列表
-        byte[] data = new byte[clientInfo.RestData.Length + receivedData.Length];
-        clientInfo.RestData.CopyTo(data, 0);
-        receivedData.CopyTo(data, clientInfo.RestData.Length);
-        while (data.Length >= 20 && data.Length >= BitConverter.ToUInt32(data, 0))
+        List<byte[]> messages = DataParse.CutMessages(ref clientInfo.RestData, receivedData, 20);
+        lock (MessageDataList)
         {
-            // 长度小于消息头的按一个消息头切下，不会原地打转
-            byte[] message = DataParse.ReceiveData(data, out data, Math.Max(20, (int)BitConverter.ToUInt32(data, 0)));
-            lock (MessageDataList)
-            {
-                MessageDataList.Add(message);
-            }
+            MessageDataList.AddRange(messages);
         }
-        clientInfo.RestData = data;
         // 继续接收
         clientInfo.SetupRecieveCallback(this);
     }

@@ -41,6 +41,8 @@ public class ServicesTests
     {
         using HallRun run = new HallRun();
         run.Ready();
+        //the board lists the notices fetched by then: both lists come over HTTP after the login shows
+        for (int i = 0; i < 100 && !(run.Log.Contains("图片公告 ID:") && run.Log.Contains("dataStr:")); i++) Thread.Sleep(100);
 
         run.Do("click UIBtn_Note");
         run.WaitFor("UITexture_Image [texture=activity1]");
