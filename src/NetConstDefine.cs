@@ -1,11 +1,3 @@
-// 取值来源：
-// NetConstDefine W 协议：同一消息在 GameMsgDefine.cs（MAIN_MSG_TYPE/ASS_MSG_TYPE）或 NetWServer/SocketServer 的字面量里的值；MDM_GR_TALK、ASS_GR_GET_USER_INFO_LIST/FAILED 自定。
-// NetConstDefine IPC：NetWServer 同组字面量（10/2、10/3、10/4、10/9、22/3）与 protocol.md §6.1；聊天为 ASS_GM_NORMAL_TALK。
-// USER_*：NetMessageDef.cs 的 USER_STATE；时间、长度：NetZServer 的心跳与重连（5 秒、6 次、6 秒），HallManager 登录的 uRoomVer = 4 与 61 字节密码。
-// URE_TYPE：GameMsgDefine.cs 的 LOGIN_ERROR_TYPE；Constant：GRR_* 取 protocol.md，其余位自定，ERR_RP_STRING 按 ERR_FG_LOGON_Z_RESULTS。
-// ZServerPHPType、MessageIdentity、MSGID：ASS_MSG_TYPE / MAIN_MSG_TYPE 的银行、VIP、列表 ID，SocketServer 的 16777218/2，HallManager.Handle_MDM_GP_LIST。
-// 其余（CheckVersion、GameTypeConst、REWARD_LEVELCONFIG、DownLoadState）自定；奖励类型同 REWARD_GOLD_SPRESS_ITERM（1/2/4）。
-
 #region W 服务器协议
 
 /// <summary>

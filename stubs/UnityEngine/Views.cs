@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: prefabs and scenes as plain-text views (see DESIGN.md), the binding of
+// Stand-in for the Unity engine: prefabs and scenes as plain-text views, the binding of
 // serialized fields done when one is built, component type lookup, and Resources.
 using System;
 using System.Collections;

@@ -4,7 +4,7 @@ using System.Linq;
 using StandIn;
 using Xunit;
 
-// Jobs 32-37: the rock-paper-scissors arena: entering, the list, challenging, setting up,
+// The rock-paper-scissors arena: entering, the list, challenging, setting up,
 // dissolving, the records; and the checks they rest on.
 public class ArenaTests
 {

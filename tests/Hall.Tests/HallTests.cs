@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs 6, 7, 9-13: client update, exit and switch account, the game carousel, entering a game,
+// Client update, exit and switch account, the game carousel, entering a game,
 // own info, settings, full screen.
 public class HallTests
 {

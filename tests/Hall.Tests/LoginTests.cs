@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// Jobs 1-4 and 8: start, log in, saved accounts, register, licence check.
+// Start, log in, saved accounts, register, licence check.
 public class LoginTests
 {
     [Fact]

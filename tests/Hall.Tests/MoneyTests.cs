@@ -1,6 +1,6 @@
 using Xunit;
 
-// Jobs 20-24: exchange, bank, VIP packs, buying speakers, hall chat.
+// Exchange, bank, VIP packs, buying speakers, hall chat.
 public class MoneyTests
 {
     static void LoginAs(HallRun run, string name, string nick)

@@ -6,7 +6,7 @@ using System.Threading;
 using StandIn;
 using Xunit;
 
-// Jobs 19, 25-31: the family helper, room levels, entering a room, sitting and playing, auto-sit
+// The family helper, room levels, entering a room, sitting and playing, auto-sit
 // rooms, leaving, the GM panel, room upkeep; and the rules they rest on.
 public class RoomTests
 {
