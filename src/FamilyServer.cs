@@ -97,8 +97,7 @@ public class FamilyServer : MonoBehaviour
             ListenPort = 9901;
             // Loopback only, so only processes on this machine can connect. A backlog of 1 allows
             // a single pending connection.
-            bool IsCreateSuccess = Listen(IPAddress.Parse("127.0.0.1"), ref ListenPort, 1);
-            if (!IsCreateSuccess)
+            if (!Listen(IPAddress.Parse("127.0.0.1"), ref ListenPort, 1))
             {
                 // The accept loop was still started in Listen even though binding failed, so any
                 // BeginAccept error lands in the catch below.
@@ -130,23 +129,20 @@ public class FamilyServer : MonoBehaviour
                 {
                     // Always takes index 0, so messages are handled in arrival order. Removal comes
                     // after handling.
-                    byte[] data = MessageDataList[0];
-                    HandleReceiveData(data);
+                    HandleReceiveData(MessageDataList[0]);
                     MessageDataList.RemoveAt(0);
                 }
             }else if (MessageDataList.Count > 5)
             {
                 for (int i = 0; i < 5; i++)
                 {
-                    byte[] data = MessageDataList[0];
-                    HandleReceiveData(data);
+                    HandleReceiveData(MessageDataList[0]);
                     MessageDataList.RemoveAt(0);
                 }
             }
             else if (MessageDataList.Count>0)
             {
-                byte[] data = MessageDataList[0];
-                HandleReceiveData(data);
+                HandleReceiveData(MessageDataList[0]);
                 MessageDataList.RemoveAt(0);
             }
         }
@@ -278,7 +274,7 @@ public class FamilyServer : MonoBehaviour
         // Called on a socket thread, while Update reads the same list on the main thread, so the
         // list is locked. Reads are capped at 2048 bytes: they are joined to what is left of the
         // last one and cut into whole messages by the dwMessageSize at the start of each header.
-        List<byte[]> messages = DataParse.CutMessages(ref client.RestData, aryRet, 24);
+        List<byte[]> messages = DataParse.CutMessages(ref client.RestData, aryRet, NetConstDefine.kNetMessageHeadLength);
         lock (MessageDataList)
         {
             MessageDataList.AddRange(messages);
@@ -296,14 +292,14 @@ public class FamilyServer : MonoBehaviour
     {
         // Reset on every dequeued message, even malformed ones.
         HeartBeatLostCount = 0;
-        // 24 is the size of NetMessageHead. Anything shorter cannot contain a header.
-        if (msgData == null || msgData.Length < 24)
+        // Anything shorter than NetMessageHead cannot contain a header.
+        if (msgData == null || msgData.Length < NetConstDefine.kNetMessageHeadLength)
         {
             return;
         }
         byte[] remainingData;
         //顺序不要搞错了，先解析数据，再解析消息头
-        byte[] headData = DataParse.ReceiveData(msgData, out remainingData, 24);
+        byte[] headData = DataParse.ReceiveData(msgData, out remainingData, NetConstDefine.kNetMessageHeadLength);
         NetMessageHead head = DataParse.BytesToStruct<NetMessageHead>(headData);
         //F服务器的消息不用等家族客户端连上
         if (! IsClientConnect && head.dwMainID == 0xFFFF0002u)
@@ -433,8 +429,7 @@ public class FamilyServer : MonoBehaviour
     /// <param name="assistantID"></param>
     public void SendData<T>(T t, uint mainId, uint assistantID) where T : struct
     {
-        byte[] tBytes = DataParse.StructToBytes(t);
-        SendData(tBytes, mainId, assistantID);
+        SendData(DataParse.StructToBytes(t), mainId, assistantID);
     }
 
     /// <summary>
@@ -447,27 +442,27 @@ public class FamilyServer : MonoBehaviour
     {
         // The frame is a 24-byte header followed by the body. dwMessageSize counts both; a 10-byte
         // body gives 34.
-        int dataLength = 24 + mainMsg.Length;
+        int dataLength = NetConstDefine.kNetMessageHeadLength + mainMsg.Length;
         byte[] bytes = new byte[dataLength];
         //消息头
         byte[] messageHeadBytes =
             DataParse.StructToBytes(new NetMessageHead()
             {
-                dwMessageSize = (uint)(24 + mainMsg.Length),
-                dwMainID = (uint)mainId,
+                dwMessageSize = (uint)(NetConstDefine.kNetMessageHeadLength + mainMsg.Length),
+                dwMainID = mainId,
                 dwAssistantID = assistantID
             });
         // Copies the header bytes and then the body into a single buffer, so it goes out in one
         // BeginSend.
         for (int i = 0; i < dataLength; i++)
         {
-            if (i < 24)
+            if (i < NetConstDefine.kNetMessageHeadLength)
             {
                 bytes[i] = messageHeadBytes[i];
             }
             else
             {
-                bytes[i] = mainMsg[i - 24];
+                bytes[i] = mainMsg[i - NetConstDefine.kNetMessageHeadLength];
             }
         }
         Async_Send(bytes);
@@ -481,11 +476,10 @@ public class FamilyServer : MonoBehaviour
     public void SendData(uint mainId, uint assistantID)
     {
         NetMessageHead head = new NetMessageHead();
-        head.dwMessageSize = 24u;
-        head.dwMainID = (uint)mainId;
+        head.dwMessageSize = NetConstDefine.kNetMessageHeadLength;
+        head.dwMainID = mainId;
         head.dwAssistantID = assistantID;
-        byte[] data = DataParse.StructToBytes(head);
-        Async_Send(data);
+        Async_Send(DataParse.StructToBytes(head));
     }
 
 
@@ -498,7 +492,7 @@ public class FamilyServer : MonoBehaviour
         // When there is no connected client, the message is silently dropped.
         if (ClientSocket != null && ClientSocket.Connected)
         {
-            IAsyncResult iar = ClientSocket.BeginSend(sendBuffer, 0, sendBuffer.Length, 0,
+            ClientSocket.BeginSend(sendBuffer, 0, sendBuffer.Length, 0,
                 new AsyncCallback(SendCallback), ClientSocket);
         }
     }
@@ -531,7 +525,7 @@ public class FamilyServer : MonoBehaviour
             Socket s = (Socket)asyn.AsyncState;
             // EndSend throws on a closed socket, which is why the log in catch is the main error
             // path.
-            int bytesSent = s.EndSend(asyn);   
+            s.EndSend(asyn);   
             if (s!=null && s.Connected)
             {
 
@@ -678,8 +672,7 @@ public class FamilyServer : MonoBehaviour
         reqInfo.iAgencyID = CommonBase._MyUserInfo.uAgencyID;
         reqInfo.iAreaID = CommonBase._MyUserInfo.uAreaID;
         reqInfo.iClientType = 0;
-        byte[] buff = DataParse.StructToBytes(reqInfo);
-        FServerSocket.SendData(buff, 16777264, 65);
+        FServerSocket.SendData(DataParse.StructToBytes(reqInfo), 16777264, 65);
     }
 
     internal class SocketClient

@@ -125,15 +125,15 @@ public class NetBServer : MonoBehaviour
     /// <param name="msgData"></param>
     private void HandleBServerData(byte[] msgData)
     {
-        // Messages shorter than the 24-byte header are dropped.
-        if (msgData == null || msgData.Length < 24)
+        // Messages shorter than the message header are dropped.
+        if (msgData == null || msgData.Length < NetConstDefine.kNetMessageHeadLength)
         {
            
             return;
         }
         byte[] remainingData;
         //顺序不要搞错了，先解析数据，再解析消息头
-        byte[] headData = DataParse.ReceiveData(msgData, out remainingData, 24);
+        byte[] headData = DataParse.ReceiveData(msgData, out remainingData, NetConstDefine.kNetMessageHeadLength);
         NetMessageHead head = DataParse.BytesToStruct<NetMessageHead>(headData);
         switch (head.dwMainID)
         {

@@ -155,7 +155,7 @@ public class NetSocket
                 while (data.Length - offset >= 4)
                 {
                     int size = (int)BitConverter.ToUInt32(data, offset);
-                    if (size < 24)
+                    if (size < NetConstDefine.kNetMessageHeadLength)
                     {
                         throw new InvalidDataException("消息长度错误:" + size);
                     }
@@ -236,13 +236,13 @@ public class NetSocket
             return;
         }
         NetMessageHead head = new NetMessageHead();
-        head.dwMessageSize = (uint)(24 + data.Length);
+        head.dwMessageSize = (uint)(NetConstDefine.kNetMessageHeadLength + data.Length);
         head.dwMainID = (uint)mainID;
         head.dwAssistantID = (uint)assistantID;
         head.dwHandleCode = handleCode;
         byte[] message = new byte[head.dwMessageSize];
         DataParse.StructToBytes(head).CopyTo(message, 0);
-        data.CopyTo(message, 24);
+        data.CopyTo(message, NetConstDefine.kNetMessageHeadLength);
         try
         {
             ClientSocket.Send(message);

@@ -164,7 +164,7 @@ public class NetWServer : MonoBehaviour
 			UnityEngine.Debug.LogError("发送用户起来的操作! ASS_GR_USER_UP ");
 			// Tells the room server the player has stood up. IsCloseClient is set first, so the
 			// socket close that follows goes back to the room list instead of reconnecting.
-			WServerSocket.SendData(NetConstDefine.MDM_GR_USER_ACTION, 1,0);		//发送退出消息通知w服务器
+			WServerSocket.SendData(NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_GR_USER_DOWN,0);		//发送退出消息通知w服务器
 			if(ConfigInfo.IsUseWindow)
 				WindowManager.ShowWindow(WindowManager.GetCurrentWindowHandle(),SW_RESTORE);
 		}
@@ -174,8 +174,8 @@ public class NetWServer : MonoBehaviour
 		// Any incoming data counts as proof the link is alive, even a message dropped by the
 		// checks below. This is what stops the heartbeat timer from seeing lost beats.
 		WHeartBeatLostCount = 0;
-		// Shorter than 24 bytes cannot hold the message head, so it is ignored.
-		if(msgData == null || msgData.Length < 24) return;
+		// Too short to hold the message head, so it is ignored.
+		if(msgData == null || msgData.Length < NetConstDefine.kNetMessageHeadLength) return;
 		if(!WServerSocket.IsConnect) return;
 		
 		byte[] mainMsg = null;
@@ -204,7 +204,7 @@ public class NetWServer : MonoBehaviour
 				mLogin.uGameVer = 0;
 				CommonBase._MyUserInfo.szMD5PassWord.CopyTo(mLogin.szMD5Pass,0);							//用户的MD5 密码
 				// The room logon is only sent once the server has asked for it.
-				WServerSocket.SendData<MSG_GR_S_RoomLogon>(mLogin,100,5);
+				WServerSocket.SendData<MSG_GR_S_RoomLogon>(mLogin,NetConstDefine.MDM_GR_CONCTROL,5);
 				UnityEngine.Debug.Log("开始登录 w 服务器");
 			}
 			break;
@@ -255,12 +255,11 @@ public class NetWServer : MonoBehaviour
 					RoomInfo enterRoom = null;
 					// All games' room lists are merged first, because the room may belong to a
 					// game other than the current one.
-					List<UInt32> temp = new List<uint>(HallManager.DicGameRoomList.Keys);
+					List<UInt32> gameIDs = new List<uint>(HallManager.DicGameRoomList.Keys);
 					List<RoomInfo> roomList = new List<RoomInfo>();
-					for(int i =0;i<temp.Count;i++)
+					for(int i =0;i<gameIDs.Count;i++)
 					{
-						List<RoomInfo> roominfoList = HallManager.DicGameRoomList[temp[i]];
-						roomList.AddRange(roominfoList);
+						roomList.AddRange(HallManager.DicGameRoomList[gameIDs[i]]);
 					}
 					for(int i =0;i <roomList.Count;i++)
 					{
@@ -651,10 +650,10 @@ public class NetWServer : MonoBehaviour
 				for(int i =0;i <UserList.Count;i++)
 				{
 					UserInfoStruct userInfo = UserList[i];
-					SUserBaseInfo go = RoomUserList.Find(delegate(SUserBaseInfo item) {
+					SUserBaseInfo user = RoomUserList.Find(delegate(SUserBaseInfo item) {
 						return item.uiUserID == userInfo.dwUserID;
 					});
-					if(go == null)
+					if(user == null)
 					{
 						SUserBaseInfo player = new SUserBaseInfo();
 						CommonManager.Format_SUserBaseInfo(userInfo,player);
@@ -790,8 +789,8 @@ public class NetWServer : MonoBehaviour
 					//彩金
 					for(int i=0;i< HallManager.LevelRewardItemList.Count;i++)
 					{
-						MSG_LEVEL_REWARDITEM temp = HallManager.LevelRewardItemList[i];
-						if(temp.iLevel==msg.ilevelVal)
+						MSG_LEVEL_REWARDITEM rewardItem = HallManager.LevelRewardItemList[i];
+						if(rewardItem.iLevel==msg.ilevelVal)
 						{
 							if(HallManager.LevelRewardItemList[i].iRewardType==REWARD_LEVELCONFIG.REWARD_TYPE_CURRENCY)
 							{
@@ -850,11 +849,11 @@ public class NetWServer : MonoBehaviour
 				});
 				if(user != null)
 				{
-					user.iBank = (int)msg.uBank;
+					user.iBank = msg.uBank;
 					user.szNickName = CommonManager.ByteArrayToString(msg.szNick);
-					user.iMoney = (int)msg.uMoney;
+					user.iMoney = msg.uMoney;
 					user.iExperience = msg.dwExperience;
-					user.iGameLevel = (int)msg.uLevel;
+					user.iGameLevel = msg.uLevel;
 					user.bBoy = msg.byBoy == 1;
 					user.iVipLevel = msg.iVipLevel;
 					
@@ -892,10 +891,10 @@ public class NetWServer : MonoBehaviour
 		case NetConstDefine.ASS_GR_USER_COME:																//用户进入
 			{
 				UserInfoStruct userInfo = DataParse.BytesToStruct<UserInfoStruct>(mainMsg);
-				SUserBaseInfo go = RoomUserList.Find(delegate(SUserBaseInfo item) {
+				SUserBaseInfo user = RoomUserList.Find(delegate(SUserBaseInfo item) {
 					return item.uiUserID == userInfo.dwUserID;
 				});
-				if(go == null)
+				if(user == null)
 				{
 					SUserBaseInfo player = new SUserBaseInfo();
 					CommonManager.Format_SUserBaseInfo(userInfo,player);
@@ -911,36 +910,36 @@ public class NetWServer : MonoBehaviour
 			{
 				// The body is just the leaving user's ID, as four bytes.
 				int userID = BitConverter.ToInt32(mainMsg,0);
-				SUserBaseInfo go = RoomUserList.Find(delegate(SUserBaseInfo item) {
+				SUserBaseInfo user = RoomUserList.Find(delegate(SUserBaseInfo item) {
 					return item.uiUserID == userID;
 				});
-				if(go == null)
+				if(user == null)
 				{
 					return;
 				}
 				//自己坐下的人不判断
-				if(go.iDeskNO == CommonBase._MyUserInfo.iDeskNO && go.iDeskStation!=255)
+				if(user.iDeskNO == CommonBase._MyUserInfo.iDeskNO && user.iDeskStation!=255)
 				{
-					if(go.uiUserID != CommonBase._MyUserInfo.uiUserID)
+					if(user.uiUserID != CommonBase._MyUserInfo.uiUserID)
 					{
 						SendUserStandUp(userID);
 					}
 				}
 				// The station must be a seat of the desk, so a station of 255 (not seated) is
 				// skipped.
-				if(DicDeskList.ContainsKey(go.iDeskNO) && go.iDeskStation >=0 && go.iDeskStation < DicDeskList[go.iDeskNO].DeskUsers.Length)
+				if(DicDeskList.ContainsKey(user.iDeskNO) && user.iDeskStation >=0 && user.iDeskStation < DicDeskList[user.iDeskNO].DeskUsers.Length)
 				{
 					if(HallUIManager.Instance!= null)
 					{
-						HallUIManager.Instance.UIDeskManager.Action_UserLeave(userID,go.iDeskNO,go.iDeskStation);
+						HallUIManager.Instance.UIDeskManager.Action_UserLeave(userID,user.iDeskNO,user.iDeskStation);
 					}
-					DicDeskList[go.iDeskNO].DeskUsers[go.iDeskStation] = null;
+					DicDeskList[user.iDeskNO].DeskUsers[user.iDeskStation] = null;
 				}
 				if(null!=  UIGMManager )
 				{
-					UIGMManager.RemoveUser(go);
+					UIGMManager.RemoveUser(user);
 				}
-				RoomUserList.Remove(go);
+				RoomUserList.Remove(user);
 			}
 			break;
 		case NetConstDefine.ASS_GR_NEW_ASSIGN_USER_DESK:											//分配新桌子
@@ -950,21 +949,21 @@ public class NetWServer : MonoBehaviour
 		case NetConstDefine.ASS_GR_USER_CUT:																//用户掉线
 			{
 				MSG_GR_R_UserCut userCut = DataParse.BytesToStruct<MSG_GR_R_UserCut>(mainMsg);
-				SUserBaseInfo go = RoomUserList.Find(delegate(SUserBaseInfo item) {
+				SUserBaseInfo user = RoomUserList.Find(delegate(SUserBaseInfo item) {
 					return item.uiUserID == userCut.dwUserID;
 				});
-				if(go != null)
+				if(user != null)
 				{
-					go.iUserState = NetConstDefine.USER_CUT;
+					user.iUserState = NetConstDefine.USER_CUT;
 					// A dropped user stays in the room list and keeps the seat, marked USER_CUT.
-					if(go.iDeskNO == CommonBase._MyUserInfo.iDeskNO)
+					if(user.iDeskNO == CommonBase._MyUserInfo.iDeskNO)
 					{
 						SendUserOffLine(userCut.dwUserID);
 					}
 				
-					if(UIGMManager!=null && UIGMManager.DicItems.ContainsKey(go.uiUserID))
+					if(UIGMManager!=null && UIGMManager.DicItems.ContainsKey(user.uiUserID))
 					{
-						UIGMManager.DicItems[go.uiUserID].ShowInfo();
+						UIGMManager.DicItems[user.uiUserID].ShowInfo();
 					}
 				}
 			}
@@ -972,15 +971,15 @@ public class NetWServer : MonoBehaviour
 		case NetConstDefine.ASS_GR_USER_STATE:				 							//玩家状态改变
 			{
 				MSG_GR_R_UserSit userStatus = DataParse.BytesToStruct<MSG_GR_R_UserSit>(mainMsg);
-				SUserBaseInfo go = RoomUserList.Find(delegate(SUserBaseInfo item) {
+				SUserBaseInfo user = RoomUserList.Find(delegate(SUserBaseInfo item) {
 					return item.uiUserID == userStatus.dwUserID;
 				});
-				if(go != null)
+				if(user != null)
 				{
-					go.iUserState = userStatus.bUserState;
-					if(UIGMManager!=null && UIGMManager.DicItems.ContainsKey(go.uiUserID))
+					user.iUserState = userStatus.bUserState;
+					if(UIGMManager!=null && UIGMManager.DicItems.ContainsKey(user.uiUserID))
 					{
-						UIGMManager.DicItems[go.uiUserID].ShowInfo();
+						UIGMManager.DicItems[user.uiUserID].ShowInfo();
 					}
 				}
 				if(CommonBase._MyUserInfo.uiUserID == userStatus.dwUserID)
@@ -994,7 +993,7 @@ public class NetWServer : MonoBehaviour
 		case 26:
 			{
 				MSG_GR_R_UserSit msg = DataParse.BytesToStruct<MSG_GR_R_UserSit>(mainMsg);
-				SUserBaseInfo go = RoomUserList.Find(delegate(SUserBaseInfo item) {
+				SUserBaseInfo user = RoomUserList.Find(delegate(SUserBaseInfo item) {
 					return item.uiUserID == msg.dwUserID;
 				});
 				// The desk owner is cleared before the seat, and the desk is reset to not started
@@ -1018,26 +1017,26 @@ public class NetWServer : MonoBehaviour
 				{
 					DicDeskList[msg.bDeskIndex].DeskUsers[msg.bDeskStation] = null;
 				}
-				if(go!=null)
+				if(user!=null)
 				{
 					// The game process is told before the player's own seat fields are reset to
 					// 255. After the reset, the test on the player's desk would no longer match.
-					if(go.iDeskNO == CommonBase._MyUserInfo.iDeskNO && go.iDeskStation!=255)
+					if(user.iDeskNO == CommonBase._MyUserInfo.iDeskNO && user.iDeskStation!=255)
 					{
 						SendUserStandUp(msg.dwUserID);
-						if(go.uiUserID == CommonBase._MyUserInfo.uiUserID)
+						if(user.uiUserID == CommonBase._MyUserInfo.uiUserID)
 						{
 							CommonBase._MyUserInfo.iDeskNO = 255;
 							CommonBase._MyUserInfo.iDeskStation = 255;
 							CommonBase._MyUserInfo.iUserState = NetConstDefine.USER_NO;
 						}
 					}
-					go.iDeskNO = 255; 																//玩家桌子号码
-					go.iDeskStation = 255;															//玩家座位号码
-					go.iUserState = NetConstDefine.USER_NO;												//玩家状态
-					if(UIGMManager!=null && UIGMManager.DicItems.ContainsKey(go.uiUserID))
+					user.iDeskNO = 255; 																//玩家桌子号码
+					user.iDeskStation = 255;															//玩家座位号码
+					user.iUserState = NetConstDefine.USER_NO;												//玩家状态
+					if(UIGMManager!=null && UIGMManager.DicItems.ContainsKey(user.uiUserID))
 					{
-						UIGMManager.DicItems[go.uiUserID].ShowInfo();
+						UIGMManager.DicItems[user.uiUserID].ShowInfo();
 					}
 				}
 			}
@@ -1046,35 +1045,34 @@ public class NetWServer : MonoBehaviour
 		case NetConstDefine.ASS_GR_USER_SIT_SUCCESS:
 			{
 				MSG_GR_R_UserSit userStatus = DataParse.BytesToStruct<MSG_GR_R_UserSit>(mainMsg);
-				SUserBaseInfo go = RoomUserList.Find(delegate(SUserBaseInfo item) {
+				SUserBaseInfo user = RoomUserList.Find(delegate(SUserBaseInfo item) {
 					return item.uiUserID == userStatus.dwUserID;
 				});
 				
-				if(go != null)
+				if(user != null)
 				{
-					int iUserState = go.iUserState;
 					// A user already playing keeps that state, so a late sit message cannot move
 					// them back out of the game.
-					if(iUserState!=NetConstDefine.USER_PLAY_GAME)
-						go.iUserState = userStatus.bUserState; //不修改玩游戏的状态 bug 
-					go.iDeskNO = userStatus.bDeskIndex; 							//玩家桌子号码
-					go.iDeskStation = userStatus.bDeskStation;						//玩家座位号码
+					if(user.iUserState!=NetConstDefine.USER_PLAY_GAME)
+						user.iUserState = userStatus.bUserState; //不修改玩游戏的状态 bug 
+					user.iDeskNO = userStatus.bDeskIndex; 							//玩家桌子号码
+					user.iDeskStation = userStatus.bDeskStation;						//玩家座位号码
 					// This check uses the player's desk before the player's own fields are updated
 					// below. For the player's own sit, it only matches when re-seated at the same
 					// desk.
-					if(go.iDeskNO == CommonBase._MyUserInfo.iDeskNO)
+					if(user.iDeskNO == CommonBase._MyUserInfo.iDeskNO)
 					{
-						SendUserSit(go);
+						SendUserSit(user);
 					}
 					if(DicDeskList.ContainsKey(userStatus.bDeskIndex) && userStatus.bDeskStation >=0 && userStatus.bDeskStation <NetWServer.Instance.CurrentRoomInfo.uDeskPeople)
 					{
-						DicDeskList[userStatus.bDeskIndex].DeskUsers[userStatus.bDeskStation] = go;
+						DicDeskList[userStatus.bDeskIndex].DeskUsers[userStatus.bDeskStation] = user;
 					}
 					if(HallUIManager.Instance!= null)
-						HallUIManager.Instance.UIDeskManager.Action_UserSit(go);
-					if(UIGMManager!=null && UIGMManager.DicItems.ContainsKey(go.uiUserID))
+						HallUIManager.Instance.UIDeskManager.Action_UserSit(user);
+					if(UIGMManager!=null && UIGMManager.DicItems.ContainsKey(user.uiUserID))
 					{
-						UIGMManager.DicItems[go.uiUserID].ShowInfo();
+						UIGMManager.DicItems[user.uiUserID].ShowInfo();
 					}
 				}
 				if(userStatus.bIsDeskOwner == 1 && DicDeskList.ContainsKey(userStatus.bDeskIndex))
@@ -1235,7 +1233,7 @@ public class NetWServer : MonoBehaviour
 			{
 				BringWindowToTop();
 				HallUIManager.Instance.ShowGameList();
-				Loading.Instance.ShowBoxMsg("你的"+CommonManager.GetMoneyTypeName(0)+"不足，请先去兑换！",delegate() {
+				Loading.Instance.ShowBoxMsg("你的"+CommonManager.GetMoneyTypeName((int)eMoneyType.MenMoney)+"不足，请先去兑换！",delegate() {
 				},true);
 			}
 			SocketServer.Instance.SendData(NetConstDefine.MDM_GM_MANAGE_SETTING,NetConstDefine.ASS_GR_NOMONEY);//发送不够消息给游戏内的客户端
@@ -1246,7 +1244,7 @@ public class NetWServer : MonoBehaviour
 			{
 				BringWindowToTop();
 				HallUIManager.Instance.ShowGameList();
-				Loading.Instance.ShowBoxMsg("你的"+CommonManager.GetMoneyTypeName(0)+"不足，请先去兑换！",delegate() {
+				Loading.Instance.ShowBoxMsg("你的"+CommonManager.GetMoneyTypeName((int)eMoneyType.MenMoney)+"不足，请先去兑换！",delegate() {
 				},true);
 			}
 			break;
@@ -1310,9 +1308,9 @@ public class NetWServer : MonoBehaviour
 			 break;
 		 case NetConstDefine.ASS_OUT_DESK: // 桌主下桌
 			 
-			 MSG_GR_DEL_CRTEATE_DESK strRet = DataParse.BytesToStruct<MSG_GR_DEL_CRTEATE_DESK>(mainMsg);
-			if(DeskStationList.ContainsKey(strRet.bDeskNo)){
-				DeskStationList.Remove(strRet.bDeskNo);
+			 MSG_GR_DEL_CRTEATE_DESK outDesk = DataParse.BytesToStruct<MSG_GR_DEL_CRTEATE_DESK>(mainMsg);
+			if(DeskStationList.ContainsKey(outDesk.bDeskNo)){
+				DeskStationList.Remove(outDesk.bDeskNo);
 			}
 
 			if(null!= UIRoom_ShiTou.Instance)
@@ -1333,7 +1331,7 @@ public class NetWServer : MonoBehaviour
 		{
 			CancelInvoke("InvokeQuickJoinDesk");
 		}
-		List<DeskInfo> deskUserCount = new List<DeskInfo>(); 
+		List<DeskInfo> candidateDesks = new List<DeskInfo>(); 
 		// DicDeskList is read by index 0 to Count - 1, which matches the keys the login step
 		// creates.
 		for(int i =0;i<NetWServer.Instance.DicDeskList.Count;i++)
@@ -1343,7 +1341,7 @@ public class NetWServer : MonoBehaviour
 			// desk tried last.
 			if(CommonManager.IsBJLVirtualDeskType(NetWServer.Instance.CurrentRoomInfo.dwRoomRule,NetWServer.Instance.BJLVirtualDeskCfg))
 			{
-				deskUserCount.Add(NetWServer.Instance.DicDeskList[i]);
+				candidateDesks.Add(NetWServer.Instance.DicDeskList[i]);
 			}
 				//只要桌子上没有玩家匹配度还开始就可以
 			else if(NetWServer.Instance.DicDeskList[i].OwnerUserID == 0 && !NetWServer.Instance.DicDeskList[i].IsBegin
@@ -1352,15 +1350,15 @@ public class NetWServer : MonoBehaviour
 			    && NetWServer.Instance.DicDeskList[i].DeskIndex != PreDeskIndex
 			   )			//系统的桌子不能坐
 			{
-				deskUserCount.Add(NetWServer.Instance.DicDeskList[i]);
+				candidateDesks.Add(NetWServer.Instance.DicDeskList[i]);
 			}
 		}
-		string test = string.Empty;
-		for(int i =0;i<deskUserCount.Count;i++)
+		string userCounts = string.Empty;
+		for(int i =0;i<candidateDesks.Count;i++)
 		{
-			test += deskUserCount[i].GetUserCount()+",";
+			userCounts += candidateDesks[i].GetUserCount()+",";
 		}
-		UnityEngine.Debug.Log("  桌子用户数  deskUserCount:"+test+"  uDeskCount:"+NetWServer.Instance.CurrentRoomInfo.uDeskCount+"  uDeskPeople:"+NetWServer.Instance.CurrentRoomInfo.uDeskPeople);
+		UnityEngine.Debug.Log("  桌子用户数  deskUserCount:"+userCounts+"  uDeskCount:"+NetWServer.Instance.CurrentRoomInfo.uDeskCount+"  uDeskPeople:"+NetWServer.Instance.CurrentRoomInfo.uDeskPeople);
 		//处理最后进过的桌子情况
 		byte nextStation = 255;
 		byte nextDeskIndex = 255;
@@ -1394,12 +1392,12 @@ public class NetWServer : MonoBehaviour
 		{
 			// Candidates are sorted with the most players first, so players gather at the fullest
 			// desk that still has room. For example, counts 1, 3, 0 give the order 3, 1, 0.
-			deskUserCount.Sort(delegate(DeskInfo a, DeskInfo b) {
+			candidateDesks.Sort(delegate(DeskInfo a, DeskInfo b) {
 				return b.GetUserCount().CompareTo(a.GetUserCount());
 			});
-			if(deskUserCount.Count >0)
+			if(candidateDesks.Count >0)
 			{
-				DeskInfo firstItem =	deskUserCount[0];
+				DeskInfo firstItem =	candidateDesks[0];
 				for(byte i =0;i<firstItem.DeskUsers.Length;i++)
 				{
 					if(firstItem.DeskUsers[i] == null)

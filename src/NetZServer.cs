@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using MSG;
 
 public class NetZServer : MonoBehaviour
 {
@@ -91,18 +92,18 @@ public class NetZServer : MonoBehaviour
         // happens before the connection and length checks, so even a message that is dropped still
         // resets it.
         ZHeartBeatLostCount = 0;
-        byte[] tempMendBuffer = new byte[0];
+        byte[] mainMsg = new byte[0];
         if (!ZServerSocket.IsConnect)
         {
             return;
         }
 
         // A null message, or one shorter than the header, is dropped without logging.
-        if (msgData == null || msgData.Length < 24)
+        if (msgData == null || msgData.Length < NetConstDefine.kNetMessageHeadLength)
         {
             return;
         }
-        byte[] headBuffer = DataParse.ReceiveData(msgData, out tempMendBuffer, 24);
+        byte[] headBuffer = DataParse.ReceiveData(msgData, out mainMsg, NetConstDefine.kNetMessageHeadLength);
         NetMessageHead headStruct = DataParse.BytesToStruct<NetMessageHead>(headBuffer);
 
         switch (headStruct.dwMainID)
@@ -119,7 +120,7 @@ public class NetZServer : MonoBehaviour
                     {
                         if (HallManager.Instance != null)
                         {
-                            HallManager.Instance.HandleData(headStruct, tempMendBuffer);
+                            HallManager.Instance.HandleData(headStruct, mainMsg);
                         }
                     }
                     break;
@@ -134,7 +135,7 @@ public class NetZServer : MonoBehaviour
                         // The change is added to the current treasure value rather than replacing
                         // it. Gift coin info is then requested with 113/3, and that reply is
                         // handled under case 113, assistant 3.
-                        ASS_WEB_RECHARGE rechargeStruct = DataParse.BytesToStruct<ASS_WEB_RECHARGE>(tempMendBuffer);
+                        ASS_WEB_RECHARGE rechargeStruct = DataParse.BytesToStruct<ASS_WEB_RECHARGE>(mainMsg);
                         if (rechargeStruct.iUserID == CommonBase._MyUserInfo.uiUserID)
                         {
                             Debug.Log(" 充值22222222");
@@ -151,7 +152,7 @@ public class NetZServer : MonoBehaviour
                     }
                     else if(headStruct .dwAssistantID == 20)
                     {
-                        MSG_WEB_EXCHANGE exchangeStruct = DataParse.BytesToStruct<MSG_WEB_EXCHANGE>(tempMendBuffer);
+                        MSG_WEB_EXCHANGE exchangeStruct = DataParse.BytesToStruct<MSG_WEB_EXCHANGE>(mainMsg);
                         if (exchangeStruct.iUserID == CommonBase._MyUserInfo.uiUserID)
                         {
                             // Both values are applied as deltas. Exchange bills go down by the
@@ -171,7 +172,7 @@ public class NetZServer : MonoBehaviour
                     else if (headStruct.dwAssistantID == 16)
                     {
 
-                        HallManager.EmaiNotify = DataParse.BytesToStruct<UnReadEmailNotify>(tempMendBuffer);
+                        HallManager.EmaiNotify = DataParse.BytesToStruct<UnReadEmailNotify>(mainMsg);
                         if (HallUIManager.Instance != null)
                         {
                             HallUIManager.Instance.ShowEmailNotify();
@@ -179,11 +180,11 @@ public class NetZServer : MonoBehaviour
                     }
                     else if (headStruct.dwAssistantID == 17)
                     {
-                        MSG_WEB_USER_INFO_CHANG sendStruct = DataParse.BytesToStruct<MSG_WEB_USER_INFO_CHANG>(tempMendBuffer);
-                        if (sendStruct.iUserID == CommonBase._MyUserInfo.uiUserID)
+                        MSG_WEB_USER_INFO_CHANG userInfoChange = DataParse.BytesToStruct<MSG_WEB_USER_INFO_CHANG>(mainMsg);
+                        if (userInfoChange.iUserID == CommonBase._MyUserInfo.uiUserID)
                         {
-                            CommonBase._MyUserInfo.szNickName = CommonManager.ByteArrayToString(sendStruct.szNickName);
-                            CommonBase._MyUserInfo.bBoy = sendStruct.iBoy == 1 ? true : false;
+                            CommonBase._MyUserInfo.szNickName = CommonManager.ByteArrayToString(userInfoChange.szNickName);
+                            CommonBase._MyUserInfo.bBoy = userInfoChange.iBoy == 1 ? true : false;
                             if (HallManager.Instance != null)
                             {
                                 HallManager.Instance.FlashUserInfo();
@@ -196,8 +197,8 @@ public class NetZServer : MonoBehaviour
                     }
                 }
                 break;
-            case 107:
-                Handle_MDM_GR_MONEY(headStruct, tempMendBuffer, true);
+            case NetConstDefine.MDM_GR_MONEY:
+                Handle_MDM_GR_MONEY(headStruct, mainMsg, true);
                 break;
             case 99999:
                 Debug.LogError(" Check Result dwHandleCode:" + headStruct.dwHandleCode);
@@ -219,33 +220,33 @@ public class NetZServer : MonoBehaviour
                     {
                         // These settings are kept so that later failure notes can show iTransMin,
                         // as the handle code 6 message does.
-                        HallManager.MONEY_TRANS_CONFIG = DataParse.BytesToStruct<MSG_MONEY_TRANS_CONFIG>(tempMendBuffer);
+                        HallManager.MONEY_TRANS_CONFIG = DataParse.BytesToStruct<MSG_MONEY_TRANS_CONFIG>(mainMsg);
                         Debug.Log("@@@@@ 转账配置 iTransTax:" + HallManager.MONEY_TRANS_CONFIG.iTransTax + " iTransMin:" + HallManager.MONEY_TRANS_CONFIG.iTransMin + " iTransFlag:" + HallManager.MONEY_TRANS_CONFIG.iTransFlag);
                     }
-                    else if (headStruct.dwAssistantID == 21)
+                    else if (headStruct.dwAssistantID == ZServerPHPType.CMD_GR_BANK_MONEY_TRANS)
                     {
                         // Only handle code 0 carries a body. Every other code only picks a failure
                         // note.
                         if (headStruct.dwHandleCode == 0)
                         {
-                            MSG_TRANS_MONEY_RES sendStruct = DataParse.BytesToStruct<MSG_TRANS_MONEY_RES>(tempMendBuffer);
-                            if (sendStruct.iUserID == CommonBase._MyUserInfo.uiUserID)
+                            MSG_TRANS_MONEY_RES transResult = DataParse.BytesToStruct<MSG_TRANS_MONEY_RES>(mainMsg);
+                            if (transResult.iUserID == CommonBase._MyUserInfo.uiUserID)
                             {
                                 // The sender pays the amount plus the tax out of the bank. For
                                 // example, a bank of 1000 with a transfer of 200 and a tax of 10
                                 // leaves 790.
-                                CommonBase._MyUserInfo.iBank = CommonBase._MyUserInfo.iBank - (int)sendStruct.uMoney - sendStruct.iTranTax;
-                                string TransShowName = CommonManager.ByteArrayToString(sendStruct.szDestName);
-                                Loading.Instance.ShowNoteMsg("您向用户" + CommonManager.TrimByteString(TransShowName) + "转账" + sendStruct.uMoney + "已成功(税收" + sendStruct.iTranTax + ")！");
+                                CommonBase._MyUserInfo.iBank = CommonBase._MyUserInfo.iBank - (int)transResult.uMoney - transResult.iTranTax;
+                                string destName = CommonManager.ByteArrayToString(transResult.szDestName);
+                                Loading.Instance.ShowNoteMsg("您向用户" + CommonManager.TrimByteString(destName) + "转账" + transResult.uMoney + "已成功(税收" + transResult.iTranTax + ")！");
                                 Loading.Instance.HideLoadingMsg();
                             }
-                            else if (sendStruct.iDestUserID == CommonBase._MyUserInfo.uiUserID)
+                            else if (transResult.iDestUserID == CommonBase._MyUserInfo.uiUserID)
                             {
                                 // The receiver gets the amount without the tax, and it goes into
                                 // the wallet (iMoney), not the bank.
-                                CommonBase._MyUserInfo.iMoney += (int)sendStruct.uMoney;
-                                string ReChargeShowName = CommonManager.ByteArrayToString(sendStruct.szSrcName);
-                                Loading.Instance.ShowNoteMsg("您收到来自用户" + CommonManager.TrimByteString(ReChargeShowName) + "转账" + sendStruct.uMoney + " ！");
+                                CommonBase._MyUserInfo.iMoney += (int)transResult.uMoney;
+                                string srcName = CommonManager.ByteArrayToString(transResult.szSrcName);
+                                Loading.Instance.ShowNoteMsg("您收到来自用户" + CommonManager.TrimByteString(srcName) + "转账" + transResult.uMoney + " ！");
                             }
                             if (HallManager.Instance != null)
                             {
@@ -304,19 +305,19 @@ public class NetZServer : MonoBehaviour
                             }
                         }
                     }
-                    else if (headStruct.dwAssistantID == 23)
+                    else if (headStruct.dwAssistantID == ZServerPHPType.CMD_GR_UNLOCK_GIVE_MONEY)
                     {
                         Loading.Instance.HideLoadingMsg();
                         if (headStruct.dwHandleCode == 0)
                         {
-                            MSG_S_UNLOCK_GIVE_MONEY sendStruct = DataParse.BytesToStruct<MSG_S_UNLOCK_GIVE_MONEY>(tempMendBuffer);
-                            if (sendStruct.iUserID == CommonBase._MyUserInfo.uiUserID)
+                            MSG_S_UNLOCK_GIVE_MONEY unlockResult = DataParse.BytesToStruct<MSG_S_UNLOCK_GIVE_MONEY>(mainMsg);
+                            if (unlockResult.iUserID == CommonBase._MyUserInfo.uiUserID)
                             {
                                 // These are absolute values from the server and they replace the
                                 // local ones. No delta is applied.
-                                CommonBase._MyUserInfo.iMoney = sendStruct.iWalletMoney;
-                                CommonBase._MyUserInfo.iTotalGiveMoney = sendStruct.iTotalGiveMoney;
-                                CommonBase._MyUserInfo.iUnlockGiveMoney = sendStruct.iUnlockGiveMoney;
+                                CommonBase._MyUserInfo.iMoney = unlockResult.iWalletMoney;
+                                CommonBase._MyUserInfo.iTotalGiveMoney = unlockResult.iTotalGiveMoney;
+                                CommonBase._MyUserInfo.iUnlockGiveMoney = unlockResult.iUnlockGiveMoney;
                                 HallManager.Instance.FlashUserInfo();
                                 var bank = FindObjectOfType(typeof(UIBank)) as UIBank;
                                 if (NetWServer.Instance.WServerSocket.IsConnect)
@@ -353,19 +354,19 @@ public class NetZServer : MonoBehaviour
                 {
                     // A full refresh where every field is overwritten with the server's value.
                     // This undoes any drift from the delta updates in other cases.
-                    MSG_GP_USER_REFLASH sendStruct = DataParse.BytesToStruct<MSG_GP_USER_REFLASH>(tempMendBuffer);
-                    if (sendStruct.dwUserID == CommonBase._MyUserInfo.uiUserID)
+                    MSG_GP_USER_REFLASH userRefresh = DataParse.BytesToStruct<MSG_GP_USER_REFLASH>(mainMsg);
+                    if (userRefresh.dwUserID == CommonBase._MyUserInfo.uiUserID)
                     {
-                        CommonBase._MyUserInfo.iBank = sendStruct.dwBank;
-                        CommonBase._MyUserInfo.iMoney = sendStruct.dwMoney;
-                        CommonBase._MyUserInfo.iTreasure = sendStruct.dwTreasure;
-                        CommonBase._MyUserInfo.iExperience = sendStruct.iExperience;
-                        CommonBase._MyUserInfo.iExchangeBill = sendStruct.iExchangeBill;
-                        CommonBase._MyUserInfo.iMaxExpVal = sendStruct.iMaxExpVal;
-                        CommonBase._MyUserInfo.iGameLevel = sendStruct.iLevel;
-                        CommonBase._MyUserInfo.iVipLevel = sendStruct.iVipLevel;
-                        CommonBase._MyUserInfo.iVipFace = sendStruct.iVipFace;
-                        CommonBase._MyUserInfo.iVipAnimation = sendStruct.iVipAnimation;
+                        CommonBase._MyUserInfo.iBank = userRefresh.dwBank;
+                        CommonBase._MyUserInfo.iMoney = userRefresh.dwMoney;
+                        CommonBase._MyUserInfo.iTreasure = userRefresh.dwTreasure;
+                        CommonBase._MyUserInfo.iExperience = userRefresh.iExperience;
+                        CommonBase._MyUserInfo.iExchangeBill = userRefresh.iExchangeBill;
+                        CommonBase._MyUserInfo.iMaxExpVal = userRefresh.iMaxExpVal;
+                        CommonBase._MyUserInfo.iGameLevel = userRefresh.iLevel;
+                        CommonBase._MyUserInfo.iVipLevel = userRefresh.iVipLevel;
+                        CommonBase._MyUserInfo.iVipFace = userRefresh.iVipFace;
+                        CommonBase._MyUserInfo.iVipAnimation = userRefresh.iVipAnimation;
                         HallManager.Instance.FlashUserInfo();
                         // The game-room copy is refreshed only when the current room is not a test
                         // room.
@@ -377,12 +378,12 @@ public class NetZServer : MonoBehaviour
                 }
                 else if (headStruct.dwAssistantID == 3)
                 {
-                    MSG_S_GET_GIVE_MOENY_INFO sendStruct = DataParse.BytesToStruct<MSG_S_GET_GIVE_MOENY_INFO>(tempMendBuffer);
-                    if (sendStruct.iUserID == CommonBase._MyUserInfo.uiUserID)
+                    MSG_S_GET_GIVE_MOENY_INFO giveMoneyInfo = DataParse.BytesToStruct<MSG_S_GET_GIVE_MOENY_INFO>(mainMsg);
+                    if (giveMoneyInfo.iUserID == CommonBase._MyUserInfo.uiUserID)
                     {
                         // This is the reply to the 113/3 request sent after a recharge.
-                        CommonBase._MyUserInfo.iUnlockGiveMoney = sendStruct.iUnLockGiveMoney;
-                        CommonBase._MyUserInfo.iTotalGiveMoney = sendStruct.iTotalGiveMoney;
+                        CommonBase._MyUserInfo.iUnlockGiveMoney = giveMoneyInfo.iUnLockGiveMoney;
+                        CommonBase._MyUserInfo.iTotalGiveMoney = giveMoneyInfo.iTotalGiveMoney;
                         var bank = FindObjectOfType(typeof(UIBank)) as UIBank;
                         if (bank != null)
                         {
@@ -398,12 +399,12 @@ public class NetZServer : MonoBehaviour
                     int structLength = DataParse.GetStructLength<MSG_GR_RS_RANKING>();
                     // Exactly two ranking records are accepted. Any other size is logged and the
                     // message is dropped.
-                    if (tempMendBuffer.Length != 2 * structLength)
+                    if (mainMsg.Length != 2 * structLength)
                     {
-                        Debug.LogError("排行榜接收数据的大小不是结构体大小的两倍  structLength:" + structLength + "  mainMsg.Length:" + tempMendBuffer.Length);
+                        Debug.LogError("排行榜接收数据的大小不是结构体大小的两倍  structLength:" + structLength + "  mainMsg.Length:" + mainMsg.Length);
                         return;
                     }
-                    List<MSG_GR_RS_RANKING> structs = DataParse.ByteListToStructList<MSG_GR_RS_RANKING>(tempMendBuffer);
+                    List<MSG_GR_RS_RANKING> structs = DataParse.ByteListToStructList<MSG_GR_RS_RANKING>(mainMsg);
                     for (int i = 0; i < structs.Count; i++)
                     {
                         MSG_GR_RS_RANKING rankInfoStruct = structs[i];
@@ -425,15 +426,15 @@ public class NetZServer : MonoBehaviour
                 {
                     // The first 4 bytes come before the message records. A body of 4 bytes or
                     // fewer has no records and is rejected.
-                    if (tempMendBuffer.Length <= 4)
+                    if (mainMsg.Length <= 4)
                     {
                         Debug.Log("跑马灯消息错误！");
                         return;
                     }
-                    byte[] maqueeDataLength = new byte[tempMendBuffer.Length - 4];
-                    Array.Copy(tempMendBuffer, 4, maqueeDataLength, 0, maqueeDataLength.Length);
+                    byte[] maqueeData = new byte[mainMsg.Length - 4];
+                    Array.Copy(mainMsg, 4, maqueeData, 0, maqueeData.Length);
 					
-                    List<MSG_MAQ_MSG> structs = DataParse.ByteListToStructList<MSG_MAQ_MSG>(maqueeDataLength);
+                    List<MSG_MAQ_MSG> structs = DataParse.ByteListToStructList<MSG_MAQ_MSG>(maqueeData);
                     for (int i = 0; i < structs.Count; i++)
                     {
                         MSG_MAQ_MSG mqMsgStruct = structs[i];
@@ -520,11 +521,11 @@ public class NetZServer : MonoBehaviour
                 }
                 break;
             case 16777223:
-                UIHallCJMgr.Instance.HandleHallCJ(headStruct, tempMendBuffer); break;
+                UIHallCJMgr.Instance.HandleHallCJ(headStruct, mainMsg); break;
             default:
                 if (HallManager.Instance != null)
                 {
-                    HallManager.Instance.HandleData(headStruct, tempMendBuffer);
+                    HallManager.Instance.HandleData(headStruct, mainMsg);
                 }
                 break;
         }
@@ -702,7 +703,7 @@ public class NetZServer : MonoBehaviour
         // The counter goes up on every beat sent and back to 0 on any message received. The close
         // happens on the first call where it exceeds 6. At 5 s per beat, that is about 35 s after
         // the last message.
-        if (ZHeartBeatLostCount > 6||(!ZServerSocket.IsConnect))
+        if (ZHeartBeatLostCount > NetConstDefine.MaxHearBeatLostCount||(!ZServerSocket.IsConnect))
         {
             CloseServerSocket();
             return;
@@ -712,7 +713,7 @@ public class NetZServer : MonoBehaviour
         ZHeartBeatLostCount++;
         // Each beat schedules the next one, so this forms a chain that only StopZHeartBeat or the
         // early returns above can end.
-        Invoke("CS_SEND_ZHEART_BEAT", 5f);
+        Invoke("CS_SEND_ZHEART_BEAT", NetConstDefine.HEATBEAT);
     }
 
     /// <summary>
@@ -796,7 +797,6 @@ public class NetZServer : MonoBehaviour
 
     #region [获取单例化NetZServer]
     private static NetZServer myInstance;
-    private static NGUIButtonEvent.ButtonEvent gb;
 
     public static NetZServer Instance
     {

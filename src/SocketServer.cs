@@ -162,22 +162,22 @@ public class SocketServer : MonoBehaviour
         byte[] mainMsg;
         byte[] headMsg = DataParse.ReceiveData(msgData, out mainMsg, 20);
 
-        IPCNetMessageHead HandleMsg = DataParse.BytesToStruct<IPCNetMessageHead>(headMsg);
-        switch (HandleMsg.dwMainID)
+        IPCNetMessageHead head = DataParse.BytesToStruct<IPCNetMessageHead>(headMsg);
+        switch (head.dwMainID)
         {
             case 7:
                 break;
             case 150:
             case 180:
                 {
-                    NetWServer.Instance.WServerSocket.SendData(mainMsg, (int)HandleMsg.dwMainID, (int)HandleMsg.dwAssistantID);
+                    NetWServer.Instance.WServerSocket.SendData(mainMsg, (int)head.dwMainID, (int)head.dwAssistantID);
                 }
                 break;
             case 13:
                 {
-                    if (HandleMsg.dwAssistantID == 1)
+                    if (head.dwAssistantID == 1)
                     {
-                        NetWServer.Instance.WServerSocket.SendData(102, 11, 0u);
+                        NetWServer.Instance.WServerSocket.SendData(NetConstDefine.MDM_GR_USER_ACTION, 11, 0u);
                     }
                 }
                 break;
@@ -186,22 +186,22 @@ public class SocketServer : MonoBehaviour
                     MSG_GR_LeftWait tmpMsg;
                     tmpMsg.iUserID = CommonBase._MyUserInfo.uiUserID;
 
-                    NetWServer.Instance.WServerSocket.SendData(tmpMsg, 102, 31);
+                    NetWServer.Instance.WServerSocket.SendData(tmpMsg, NetConstDefine.MDM_GR_USER_ACTION, 31);
                 }
                 break;
             case 15:
                 {
-                    NetWServer.Instance.WServerSocket.SendData(mainMsg, 118, (int)HandleMsg.dwAssistantID);
+                    NetWServer.Instance.WServerSocket.SendData(mainMsg, NetConstDefine.MDM_TASK, (int)head.dwAssistantID);
                 }
                 break;
             case 50331682:
                 {
-                    NetWServer.Instance.WServerSocket.SendData(mainMsg, 33554441, (int)HandleMsg.dwAssistantID);
+                    NetWServer.Instance.WServerSocket.SendData(mainMsg, NetConstDefine.MDM_PAODIAN, (int)head.dwAssistantID);
                 }
                 break;
             case 17:
                 {
-                    if (HandleMsg.dwAssistantID == 2)
+                    if (head.dwAssistantID == 2)
                     {
                         SBankOperate tmpSBankOperate = DataParse.BytesToStruct<SBankOperate>(mainMsg);
                         string pwd = CommonManager.TrimByteString(System.Text.Encoding.Default.GetString(tmpSBankOperate.szPass).Trim(new char[]{'\0'}).Trim());
@@ -229,7 +229,7 @@ public class SocketServer : MonoBehaviour
                 break;
             default:
                 {
-                    Debug.Log("还没有处理的消息  dwMainID:" + HandleMsg.dwMainID + " dwAssistantID:" + HandleMsg.dwAssistantID);
+                    Debug.Log("还没有处理的消息  dwMainID:" + head.dwMainID + " dwAssistantID:" + head.dwAssistantID);
                 }
                 break;
         }
@@ -309,8 +309,7 @@ public class SocketServer : MonoBehaviour
     public void SendData<T>(T t, uint mainId, uint assistantID, uint HandleCode = 0)
         where T : struct
     {
-        byte[] mainMsg = DataParse.StructToBytes(t);
-        SendData(mainMsg, mainId, assistantID, HandleCode);
+        SendData(DataParse.StructToBytes(t), mainId, assistantID, HandleCode);
     }
 
     public void SendData(byte[] mainMsg, uint mainId, uint assistantID, uint HandleCode = 0)
@@ -381,7 +380,7 @@ public class SocketServer : MonoBehaviour
         try
         {
             Socket client = (Socket)asyn.AsyncState;
-            int bytesSent = client.EndSend(asyn);
+            client.EndSend(asyn);
             if (client != null && client.Connected)
             {
             }
