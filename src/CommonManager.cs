@@ -203,8 +203,7 @@ public class CommonManager
                 sb.Append(".");
             }
         }
-        string backString = sb.ToString();
-        return backString.TrimEnd('.');
+        return sb.ToString().TrimEnd('.');
     }
 
     #region 根据ip字符串获取连接IP
@@ -302,15 +301,15 @@ public class CommonManager
             {
                 for (int k = j + 1; k < iCardCount; k++)
                 {
-                    int sss = GetPoint(iCardList[I]) + GetPoint(iCardList[j]) + GetPoint(iCardList[k]);
+                    int threePoint = GetPoint(iCardList[I]) + GetPoint(iCardList[j]) + GetPoint(iCardList[k]);
 
-                    if (sss == 30 || sss == 10 || sss == 20)
+                    if (threePoint == 30 || threePoint == 10 || threePoint == 20)
                     {
                         carIndexs[0] = (byte)I;
                         carIndexs[1] = (byte)j;
                         carIndexs[2] = (byte)k;
 
-                        return Sum - sss;
+                        return Sum - threePoint;
                     }
                 }
             }
@@ -428,7 +427,7 @@ public class CommonManager
 
     public static SUserInfo Format_SUserInfo(SUserBaseInfo user)
     {
-        SUserInfo userInfo = new SUserInfo()
+        return new SUserInfo()
         {
             uiUserID = (uint)user.uiUserID,           ///< ID
             iImageNO = user.iImageNO,            ///< 头像标识
@@ -478,8 +477,6 @@ public class CommonManager
             iVipLevel = user.iVipLevel,
             iVipFace = user.iVipFace,
         };
-
-        return userInfo;
     }
 
     /// <summary>
@@ -524,7 +521,7 @@ public class CommonManager
     {
         url = url.Replace("/", "%2f").Replace("?", "%3f").Replace("=", "%3d");
         string result = ConfigInfo.WEB_SITE_URL + "/client/weblogin.ashx?userid=" + CommonBase._MyUserInfo.uiUserID + "&token=" + WindowManager.GetUniqueIdentifier() + "&url={0}";
-        return url = string.Format(result, url);
+        return string.Format(result, url);
     }
 
     #region IO 操作
@@ -561,11 +558,7 @@ public class CommonManager
 
     public static string XmlDataPath()
     {
-        string dataPath = string.Empty;
-
-        dataPath = Application.dataPath + "/../Config/";
-
-        return dataPath;
+        return Application.dataPath + "/../Config/";
     }
     #endregion
 
@@ -705,14 +698,14 @@ public class CommonManager
     public static string Decrypt(string toDecrypt)
     {
         byte[] key = System.Text.Encoding.UTF8.GetBytes(ConfigInfo.ConfigKey);
-        byte[] toEncryptArray = Convert.FromBase64String(toDecrypt);
+        byte[] toDecryptArray = Convert.FromBase64String(toDecrypt);
 
         System.Security.Cryptography.RijndaelManaged rDel = new System.Security.Cryptography.RijndaelManaged();
         rDel.Key = key;
         rDel.Mode = System.Security.Cryptography.CipherMode.ECB;
         rDel.Padding = System.Security.Cryptography.PaddingMode.PKCS7;
         System.Security.Cryptography.ICryptoTransform cTransform = rDel.CreateDecryptor();
-        byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+        byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
         return System.Text.Encoding.UTF8.GetString(resultArray);
     }
 
@@ -741,8 +734,7 @@ public class CommonManager
     public static uint GetResourcesGameID(uint gameID)
     {
 
-        uint game = (gameID > 40000000 && gameID < 50000000) ? gameID / 10000000 * 10000000 + gameID % 1000 : gameID;
-        return game;
+        return (gameID > 40000000 && gameID < 50000000) ? gameID / 10000000 * 10000000 + gameID % 1000 : gameID;
     }
 
     /// <summary>
@@ -778,9 +770,7 @@ public class CommonManager
     {
         DateTime dt1970 = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
         TimeSpan ts = DateTime.Now - dt1970;
-        int time = (int)ts.TotalSeconds;
-
-        return time;
+        return (int)ts.TotalSeconds;
     }
 
     #region 360相关的命令行信息方法

@@ -47,7 +47,7 @@ public class Downloader
     /// <summary>
     /// 当前状态
     /// </summary>
-    public int CurrentState = 0;
+    public int CurrentState = DownLoadState.DLS_Downloding;
 
     public HallUIManager HallUIController;
     #endregion    
@@ -97,7 +97,7 @@ public class Downloader
         {
             return;
         }
-        CurrentState = 1;
+        CurrentState = DownLoadState.DLS_Install;
 
         string localTempPath = HallDirectory + CurFileName;
         if (System.IO.File.Exists(localTempPath))
@@ -109,8 +109,8 @@ public class Downloader
         finfo.CopyTo(HallDirectory + CurFileName, true);
         finfo.Delete();
 
-		UpdateInstall l = new UpdateInstall(localTempPath);
-        l.Install();
+		UpdateInstall install = new UpdateInstall(localTempPath);
+        install.Install();
 
         //记录下载完成的游戏
         HallUIController.DownLoadDoneList.Add(GameID);

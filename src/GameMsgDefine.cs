@@ -1076,7 +1076,7 @@ public struct MSG_S_DW_ROULETTE_OPEN_REWARD
 
 #endregion
 
-#region 金账户系列
+#region VIP
 
 public struct MSG_C_OPEN_VIP_GOLDSPREE_REQ
 {

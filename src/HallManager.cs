@@ -156,10 +156,10 @@ public class HallManager : CommonBase
         Loading.Instance.HideBoxMsg();
         Loading.Instance.HideLoadingMsg();
 
-        UIExit temp2 = FindObjectOfType(typeof(UIExit)) as UIExit;
-        if (temp2 != null)
+        UIExit exit = FindObjectOfType(typeof(UIExit)) as UIExit;
+        if (exit != null)
         {
-            Loading.Instance.DestroyGameObject(temp2.gameObject);
+            Loading.Instance.DestroyGameObject(exit.gameObject);
         }
         
         UIHallCJ hallcj = FindObjectOfType(typeof(UIHallCJ)) as UIHallCJ;
@@ -295,7 +295,7 @@ public class HallManager : CommonBase
 
         logonmsg.szMD5Pass = CommonManager.StringToByteArray(passString, 50);
 
-        logonmsg.uRoomVer = 4;
+        logonmsg.uRoomVer = NetConstDefine.DEV_HEIGHT_VERSION;
         logonmsg.szMathineCode = CommonManager.StringToByteArray(string.Empty, 64);
         logonmsg.TML_SN = CommonManager.StringToByteArray(WindowManager.GetUniqueIdentifier(), 128);
 
@@ -318,9 +318,9 @@ public class HallManager : CommonBase
         }
         if (LevelItemList.Count <= 0)
         {
-            Msg_LevelReq logonmsg = new Msg_LevelReq();
-            logonmsg.iUserID = MyUserInfo.uiUserID;
-            NetController.Instance.ZServerManager.ZServerSocket.SendData<Msg_LevelReq>(logonmsg, 16777224, 1);
+            Msg_LevelReq levelReq = new Msg_LevelReq();
+            levelReq.iUserID = MyUserInfo.uiUserID;
+            NetController.Instance.ZServerManager.ZServerSocket.SendData<Msg_LevelReq>(levelReq, 16777224, 1);
         }
         //获取荣耀榜数据
         MSG_GR_RC_RANKING_REQ rankingReqMsg = new MSG_GR_RC_RANKING_REQ();
@@ -1039,9 +1039,8 @@ public class HallManager : CommonBase
 
     void Handle_MDM_GP_LIST(NetMessageHead headStruct, byte[] mainMsg)
     {
-        if (headStruct.dwAssistantID == (int)OFFSETID.InsertOffset(MSGID.Kind))      //处理获取游戏列表
+        if (headStruct.dwAssistantID == OFFSETID.InsertOffset(MSGID.Kind))      //处理获取游戏列表
         {
-            int nameInfoLength = DataParse.GetStructLength<ComNameInfo>();
             List<ComNameInfo> list = DataParse.ByteListToStructList<ComNameInfo>(mainMsg);
             GameList.AddRange(list);
             if (headStruct.dwHandleCode == 10)
@@ -1063,11 +1062,11 @@ public class HallManager : CommonBase
                     sendMsg.sItem.uKindID = 1;
                     sendMsg.sItem.uNameID = GameList[i].uNameID;
                     sendMsg.sItem.uSortID = 38;
-                    NetZServer.Instance.ZServerSocket.SendData<MSG_GP_GETROOMList1>(sendMsg, (int)OFFSETID.InsertOffset(MSGID.List), (int)OFFSETID.InsertOffset(MSGID.Page));
+                    NetZServer.Instance.ZServerSocket.SendData<MSG_GP_GETROOMList1>(sendMsg, OFFSETID.InsertOffset(MSGID.List), OFFSETID.InsertOffset(MSGID.Page));
                 }
             }
         }
-        else if (headStruct.dwAssistantID == (int)OFFSETID.InsertOffset(MSGID.Server))       //处理获取房间列表
+        else if (headStruct.dwAssistantID == OFFSETID.InsertOffset(MSGID.Server))       //处理获取房间列表
         {
             int structLength = DataParse.GetStructLength<MSG_GP_SR_GetRoomStruct>();
             if (mainMsg.Length < structLength)
@@ -1175,7 +1174,7 @@ public class HallManager : CommonBase
         {
             DicGameRoomList.Add(gameID, new List<RoomInfo>());
         }
-        NetZServer.Instance.ZServerSocket.SendData<MSG_GP_GETROOMList1>(sendMsg, (int)OFFSETID.InsertOffset(MSGID.List), (int)OFFSETID.InsertOffset(MSGID.Page));
+        NetZServer.Instance.ZServerSocket.SendData<MSG_GP_GETROOMList1>(sendMsg, OFFSETID.InsertOffset(MSGID.List), OFFSETID.InsertOffset(MSGID.Page));
     }
 
     public static HallManager Instance

@@ -608,7 +608,7 @@ public class Loading : MonoBehaviour
 		msg.iShowPosY = pos.y;
 		msg.szTitleName = CommonManager.StringToByteArray(titleName, 512);
 		msg.szUrl = CommonManager.StringToByteArray(url, 512);
-		FamilyServer.Instance.SendData<SOPEN_WEB_DLG>(msg, (uint)0xFFFF0003, (uint)6);
+		FamilyServer.Instance.SendData<SOPEN_WEB_DLG>(msg, 0xFFFF0003, (uint)6);
 	}
 
 	/// <summary>

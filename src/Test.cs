@@ -22,7 +22,6 @@ public class Test : MonoBehaviour
 
 		string xmlStr = string.Empty;
 		string LogStr = string.Empty;
-		static Dictionary<string,int> gi;
 
 	void Add (string key,string value)
 	{
@@ -208,7 +207,7 @@ public class Test : MonoBehaviour
 
 		public void TestMonoXML()
 		{
-				List<PropInfo> addressInfoList = new List<PropInfo>();
+				List<PropInfo> propInfoList = new List<PropInfo>();
 				SecurityParser sp = new SecurityParser ();
 				string xmlFile = "Xml/prop";
 				sp.LoadXml(Resources.Load(xmlFile).ToString());
@@ -218,7 +217,7 @@ public class Test : MonoBehaviour
 						// Only direct item children of the root become entries.
 						if(s.Tag.Equals("item"))
 						{
-								PropInfo addressInfo = new PropInfo();
+								PropInfo propInfo = new PropInfo();
 								foreach(SecurityElement s1 in s.Children)
 								{
 										// Unknown tags are ignored, and missing ones leave the
@@ -228,37 +227,37 @@ public class Test : MonoBehaviour
 										case "propid":{ 		
 														// int.Parse throws on empty or non-numeric text,
 														// which aborts the whole list.
-														addressInfo.Propid = int.Parse(s1.Text);
+														propInfo.Propid = int.Parse(s1.Text);
 														break;
 												}
 										case "price":{ 			
-														addressInfo.Price = int.Parse(s1.Text);
+														propInfo.Price = int.Parse(s1.Text);
 														break;
 												}
 										case "vipprice":{		
-														addressInfo.Vipprice = int.Parse(s1.Text);
+														propInfo.Vipprice = int.Parse(s1.Text);
 														break;
 												}
 										case "propname":{
-														addressInfo.Propname = s1.Text;
+														propInfo.Propname = s1.Text;
 														break;
 												}
 										case "moneyType":{
-														addressInfo.MoneyType = int.Parse(s1.Text);
+														propInfo.MoneyType = int.Parse(s1.Text);
 														break;
 												}
 										case "intro":{
-														addressInfo.Intro = s1.Text;
+														propInfo.Intro = s1.Text;
 														break;
 												}
 										case "presentGold":{
-														addressInfo.PresentGold = int.Parse(s1.Text);
+														propInfo.PresentGold = int.Parse(s1.Text);
 														break;
 												}
 									}
 								}
-								addressInfoList.Add(addressInfo);
-								xmlStr = xmlStr + "Propid:"+addressInfo.Propid+" Propname:"+addressInfo.Propname+" PresentGold:"+addressInfo.PresentGold;
+								propInfoList.Add(propInfo);
+								xmlStr = xmlStr + "Propid:"+propInfo.Propid+" Propname:"+propInfo.Propname+" PresentGold:"+propInfo.PresentGold;
 						}
 				}
 		}
