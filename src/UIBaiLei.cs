@@ -79,6 +79,6 @@ public class UIBaiLei : MonoBehaviour
         CreateInfo.szPassWord = CommonManager.StringToByteArray(UIInput_Pass.value, NetConstDefine.PASS_LEN);
         CreateInfo.szDeskName = CommonManager.StringToByteArray(name, 61);
         CreateInfo.szNickName = CommonManager.StringToByteArray(CommonBase._MyUserInfo.szNickName, 61);
-        NetWServer.Instance.WServerSocket.SendData(CreateInfo, 102, 20);
+        NetWServer.Instance.WServerSocket.SendData(CreateInfo, NetConstDefine.MDM_GR_USER_ACTION, 20);
     }
 }

@@ -462,7 +462,7 @@ public class UIBank : MonoBehaviour {
     /// </summary>
     /// <param name="str">需要判断的字段</param>
     /// <returns>返回true表示匹配成功，否则匹配失败</returns>
-    public bool RegexName(string str)
+    public bool RegexNumber(string str)
     {
         // Accepts only ASCII digits, with no sign, spaces or decimals. Leading zeros and values
         // too large for uint still match.
@@ -479,7 +479,7 @@ public class UIBank : MonoBehaviour {
         // restored text passes, so the recursion stops.
         if (!string.IsNullOrEmpty(UIInput_InMoney.value))
         {
-            if (RegexName(UIInput_InMoney.value))
+            if (RegexNumber(UIInput_InMoney.value))
             {
                 OldInMoney = UIInput_InMoney.value;
             }
@@ -504,7 +504,7 @@ public class UIBank : MonoBehaviour {
     {
         if (!string.IsNullOrEmpty(UIInput_PutOutMoney.value))
         {
-            if (RegexName(UIInput_PutOutMoney.value))
+            if (RegexNumber(UIInput_PutOutMoney.value))
             {
                 OldOutMoney = UIInput_PutOutMoney.value;
             }
@@ -527,7 +527,7 @@ public class UIBank : MonoBehaviour {
     {
         if (!string.IsNullOrEmpty(UIInput_ZZMoney.value))
         {
-            if (RegexName(UIInput_ZZMoney.value))
+            if (RegexNumber(UIInput_ZZMoney.value))
             {
                 OldZZMoney = UIInput_ZZMoney.value;
             }

@@ -51,7 +51,7 @@ public class UICutInfo : MonoBehaviour
     {
         // tmNetCut is taken as Unix seconds and shown in UTC+8 by building the epoch at 08:00. For
         // example, 0 is shown as 1970-01-01 08:00:00, whatever the device's time zone.
-        UILbl_Note.text = "您于" + new DateTime(1970, 1, 1, 8, 0, 0).AddSeconds((double)msg.tmNetCut).ToString("yyyy-MM-dd HH:mm:ss") + "，在\"" + CommonManager.TrimByteString(CommonManager.ByteArrayToString(msg.szRoomName)) + "\"的第" + msg.iGameRoundCnt + "局游戏中断线";
+        UILbl_Note.text = "您于" + new DateTime(1970, 1, 1, 8, 0, 0).AddSeconds(msg.tmNetCut).ToString("yyyy-MM-dd HH:mm:ss") + "，在\"" + CommonManager.TrimByteString(CommonManager.ByteArrayToString(msg.szRoomName)) + "\"的第" + msg.iGameRoundCnt + "局游戏中断线";
         UILbl_PreMoney.text = msg.iPreMoney + CommonManager.GetMoneyName();
         UILbl_AfterMoney.text = msg.iAfterMoney + CommonManager.GetMoneyName();
         // The result and win/loss labels are optional in the prefab and skipped when not assigned.

@@ -68,7 +68,6 @@ public class UIDesk : MonoBehaviour
 
     [NonSerialized]
     public List<UIPage> UIPageList = new List<UIPage>();
-    static NGUIButtonEvent.ButtonEvent eb;
     // Use this for initialization
     void Start()
     {
@@ -178,7 +177,7 @@ public class UIDesk : MonoBehaviour
 
         # region 滚动页面及页码
 
-        ShowDeskList(parenTrans, (int)deskPeopleCount);
+        ShowDeskList(parenTrans, deskPeopleCount);
         // Round up. For example, 5 desks shown 2 per screen give 3 pages, and the last page holds
         // only one desk.
         int pageCount = DeskNumList.Count / DeskNumInScreen;
@@ -475,7 +474,7 @@ public class UIDesk : MonoBehaviour
                 TimeLeft -= Time.deltaTime;
                 if (TimeLeft <= 0)
                 {
-                    Trans_UIScroll.localPosition = (Vector3)TargetLocalPos;
+                    Trans_UIScroll.localPosition = TargetLocalPos;
                     UIPanel_Clip.clipOffset = TargetClipOffset;
                 }
             }
@@ -518,12 +517,12 @@ public class UIDesk : MonoBehaviour
 
     void OnBtnLeft()
     {
-        int pageCount = CurrentPageIndex - 1;
-        if (pageCount < 0)
+        int pageIndex = CurrentPageIndex - 1;
+        if (pageIndex < 0)
         {
             return;
         }
-        ShowPage(pageCount);
+        ShowPage(pageIndex);
     }
     void OnBtnRight()
     {
@@ -535,12 +534,12 @@ public class UIDesk : MonoBehaviour
             allPageCount++;
         }
 
-        int pageCount = CurrentPageIndex + 1;
-        if (pageCount >= allPageCount)
+        int pageIndex = CurrentPageIndex + 1;
+        if (pageIndex >= allPageCount)
         {
             return;
         }
-        ShowPage(pageCount);
+        ShowPage(pageIndex);
     }
 
     /// <summary>

@@ -155,9 +155,9 @@ public class UIDeskSeat : MonoBehaviour
             msg.bDeskIndex = (byte)deskNO;
             msg.bDeskStation = (byte)deskStation;
             // The password field is sent as 61 empty bytes.
-            msg.szPassword = new byte[61];
+            msg.szPassword = new byte[NetConstDefine.PASS_LEN];
             Loading.Instance.ShowLoadingMsg("正在坐桌中", "坐下超时！");
-            NetWServer.Instance.WServerSocket.SendData(msg, 102, 2);
+            NetWServer.Instance.WServerSocket.SendData(msg, NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_GR_USER_SIT);
         }
         else
         {

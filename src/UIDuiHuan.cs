@@ -41,8 +41,7 @@ public class UIDuiHuan : MonoBehaviour
         }
 
         Loading.Instance.ShowLoadingMsg("正在兑换", "操作超时！");
-        MSG_BuyFuiGuiDou msgInfo;
-        msgInfo = new MSG_BuyFuiGuiDou();
+        MSG_BuyFuiGuiDou msgInfo = new MSG_BuyFuiGuiDou();
         msgInfo.iUserID = CommonBase._MyUserInfo.uiUserID;
         msgInfo.iTreasure = uiBackNum;
         NetZServer.Instance.ZServerSocket.SendData(msgInfo, 16777235, 1);
@@ -59,7 +58,7 @@ public class UIDuiHuan : MonoBehaviour
 
             // Any edit that is not digits only is undone by restoring the last valid text, so the
             // field can only ever hold digits or be empty.
-            if (RegexName(UIInput_YuanBao.value))
+            if (RegexNumber(UIInput_YuanBao.value))
             {
                 OldYuanBao = UIInput_YuanBao.value;
             }
@@ -77,7 +76,7 @@ public class UIDuiHuan : MonoBehaviour
             UIInput_YuanBao.value = OldYuanBao;
         }
     }
-    public bool RegexName(string str)
+    public bool RegexNumber(string str)
     {
         return Regex.IsMatch(str, "^[0-9]+$");
     }

@@ -121,9 +121,9 @@ public class UIGMItem : MonoBehaviour {
                 MSG_GR_S_UserSit UserSit = new MSG_GR_S_UserSit(0);
                 UserSit.bDeskIndex = (byte)User.iDeskNO;
                 UserSit.bDeskStation = (byte)i;
-                UserSit.szPassword = new byte[61];
+                UserSit.szPassword = new byte[NetConstDefine.PASS_LEN];
                 Loading.Instance.ShowLoadingMsg("正在坐桌中", "坐下超时！");
-                NetWServer.Instance.WServerSocket.SendData<MSG_GR_S_UserSit>(UserSit, 102, 2);
+                NetWServer.Instance.WServerSocket.SendData<MSG_GR_S_UserSit>(UserSit, NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_GR_USER_SIT);
                 return;
             }
         }

@@ -108,13 +108,11 @@ public class UIGame : MonoBehaviour
 
             try
             {
-                string tempIndex = Objs_OldPos[i].gameObject.name;
-                string _index = string.Empty;
+                string markerName = Objs_OldPos[i].gameObject.name;
                 // Depth comes from the text after the last '_' in the marker name, e.g. "pos_3"
                 // gives 3. A name with no number leaves Depth at 0, because TryParse writes 0 on
                 // failure.
-                _index = tempIndex.Substring(tempIndex.LastIndexOf("_") + 1);
-                int.TryParse(_index, out tempInfo.Depth);
+                int.TryParse(markerName.Substring(markerName.LastIndexOf("_") + 1), out tempInfo.Depth);
             }
             catch
             { }
@@ -235,7 +233,7 @@ public class UIGame : MonoBehaviour
                 obj.SetActive(true);
                 UIPage item = obj.GetComponent<UIPage>();
                 item.PageIndex = i;
-                item.ShowPage_CallBack = new UIPage.Event_ShowPage(ShowPage);
+                item.ShowPage_CallBack = ShowPage;
                 UIPageList.Add(item);
             }
 
@@ -313,10 +311,10 @@ public class UIGame : MonoBehaviour
         if (!IsMoveByButton)
         {
             IsMoveByButton = true;
-            StartCoroutine(IEOnBtnMoveRight());
+            StartCoroutine(IEMoveRight());
         }
     }
-    IEnumerator IEOnBtnMoveLeft()
+    IEnumerator IEMoveLeft()
     {
         yield return StartCoroutine(MoveLeft(SlowMoveTime));
         IsMoveByButton = false;
@@ -326,10 +324,10 @@ public class UIGame : MonoBehaviour
         if (!IsMoveByButton)
         {
             IsMoveByButton = true;
-            StartCoroutine(IEOnBtnMoveLeft());
+            StartCoroutine(IEMoveLeft());
         }
     }
-    IEnumerator IEOnBtnMoveRight()
+    IEnumerator IEMoveRight()
     {
         yield return StartCoroutine(MoveRight(SlowMoveTime));
 

@@ -117,8 +117,7 @@ public class UIHallCJ : MonoBehaviour
                 continue;
 
             UILabel curLbl = RewardList[RewardInfo[i].iUIIndex - 1];
-            TagDWRouletteInfo m_Reward = RewardInfo[i];
-            curLbl.text = m_Reward.iGameMoeny.ToString();
+            curLbl.text = RewardInfo[i].iGameMoeny.ToString();
 
             RewardValues.Add(RewardInfo[i].iGameMoeny);
         }

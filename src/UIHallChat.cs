@@ -250,7 +250,6 @@ public class UIHallChat : MonoBehaviour
         {
             ChatMessage chatItem = chatList[i];
             GameObject go = Instantiate(Pre_ChatItem) as GameObject;
-            string msg = chatItem.Message;
             go.transform.parent = Parent_Trans;
           
             go.GetComponent<UILabel>().text = chatItem.Message;

@@ -248,18 +248,18 @@ public class UIHallLogin : MonoBehaviour {
             return;
 
         Debug.LogError("   @@@@@@@ IsShowRegistAgency:"+ConfigInfo.IsShowRegistAgency);
-        GameObject texture;
+        GameObject registObj;
         //是否显示代理号
         if(ConfigInfo.IsShowRegistAgency)
-		     texture = Instantiate(Resources.Load("Prefab/Login/Login_Regist_T")) as GameObject;
+		     registObj = Instantiate(Resources.Load("Prefab/Login/Login_Regist_T")) as GameObject;
         else
-             texture = Instantiate(Resources.Load("Prefab/Login/Login_Regist")) as GameObject;
+             registObj = Instantiate(Resources.Load("Prefab/Login/Login_Regist")) as GameObject;
 
         // The registration window is a child of this screen and holds a reference back to it.
-        texture.transform.parent = transform;
-        texture.transform.localScale = Vector3.one;
-        texture.transform.localPosition = Vector3.zero;
-        texture.GetComponent<UIRegist>().UILoginManager = this;
+        registObj.transform.parent = transform;
+        registObj.transform.localScale = Vector3.one;
+        registObj.transform.localPosition = Vector3.zero;
+        registObj.GetComponent<UIRegist>().UILoginManager = this;
 
 		UISprite_Login.spriteName = "UI_Regist_Teg";
     }

@@ -62,23 +62,23 @@ public class UILeiTaiItem : MonoBehaviour {
 			MSG_GR_S_UserSit sUserSit = new MSG_GR_S_UserSit (0);
 			sUserSit.bDeskIndex = sInfo.bDeskNo;
 			sUserSit.bDeskStation = 0;
-			sUserSit.szPassword = new byte[61];
+			sUserSit.szPassword = new byte[NetConstDefine.PASS_LEN];
 
 			Loading.Instance.ShowLoadingMsg("正在坐桌中", "坐下超时！");
-			NetWServer.Instance.WServerSocket.SendData (sUserSit, 102, 2);
+			NetWServer.Instance.WServerSocket.SendData (sUserSit, NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_GR_USER_SIT);
 
 		}
 
 		// The current desk number is recorded on both paths, including when only the password
 		// dialog opens and nothing is sent yet.
-		ShitouJianDaobu.DataMgr.Inistance.CurDeskNumber = sInfo.bDeskNo;
+		DataMgr.Inistance.CurDeskNumber = sInfo.bDeskNo;
 	}
 
     void OnOk()
     {
         MSG_GR_DEL_CRTEATE_DESK del = new MSG_GR_DEL_CRTEATE_DESK();
         del.bDeskNo = sInfo.bDeskNo;
-        NetWServer.Instance.WServerSocket.SendData(del, 102, 21);
+        NetWServer.Instance.WServerSocket.SendData(del, NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_OUT_DESK);
     }
 
     void OnCancel()
@@ -168,9 +168,9 @@ public class UILeiTaiItem : MonoBehaviour {
 		sUserSit.bDeskIndex = sInfo.bDeskNo;
 		sUserSit.bDeskStation = 0;
 		// The password is packed into the same 61-byte field length used for open tables.
-		sUserSit.szPassword = CommonManager.StringToByteArray(pw, 61);
+		sUserSit.szPassword = CommonManager.StringToByteArray(pw, NetConstDefine.PASS_LEN);
 		Loading.Instance.ShowLoadingMsg("正在坐桌中", "坐下超时！");
-		NetWServer.Instance.WServerSocket.SendData (sUserSit, 102, 2);
+		NetWServer.Instance.WServerSocket.SendData (sUserSit, NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_GR_USER_SIT);
         
 	}
 }

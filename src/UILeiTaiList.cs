@@ -139,11 +139,8 @@ public class UILeiTaiList : MonoBehaviour {
 		EventDelegate.Add (btnSearch.GetComponent<UIButton> ().onClick, OnSearch);
 		EventDelegate.Add (btnSy.GetComponent<UIButton> ().onClick, OnSy);
 		EventDelegate.Add (btnWy.GetComponent<UIButton> ().onClick, OnWy);
-		// The handler names are swapped. The page-up button calls OnNextPage, which goes back a
-		// page, and page-down calls OnPrePage, which goes forward. The behaviour matches the
-		// buttons.
-		EventDelegate.Add (btnPrePage.GetComponent<UIButton> ().onClick, OnNextPage);
-		EventDelegate.Add (btnNextPage.GetComponent<UIButton> ().onClick, OnPrePage);
+		EventDelegate.Add (btnPrePage.GetComponent<UIButton> ().onClick, OnPrePage);
+		EventDelegate.Add (btnNextPage.GetComponent<UIButton> ().onClick, OnNextPage);
 		EventDelegate.Add (searchInput.onSubmit, OnSubmit);
 
 		EventDelegate.Add (btnDialogClose.GetComponent<UIButton>().onClick, OnDialogClose);
@@ -163,7 +160,7 @@ public class UILeiTaiList : MonoBehaviour {
 		{
 			// Each row is activated so that AddComponent runs its Awake and finds its child
 			// widgets, then deactivated until a page fills it.
-			UIFunction.InstantiateGo ((GameObject)leiTaiItemPrefab, delegate(UnityEngine.Object ini) {
+			UIFunction.InstantiateGo (leiTaiItemPrefab, delegate(UnityEngine.Object ini) {
 				GameObject obj = ini as GameObject;
 				obj.transform.parent = leiTaiGrid.transform;
 				obj.transform.localPosition = Vector3.zero;
@@ -208,7 +205,7 @@ public class UILeiTaiList : MonoBehaviour {
 			if (NetWServer.Instance.DeskStationList != null && NetWServer.Instance.DeskStationList.Count > 0)
 			{
 				List<MSG_GR_DeskStation2> tmpList = new List<MSG_GR_DeskStation2>(NetWServer.Instance.DeskStationList.Values);
-				List<MSG_GR_DeskStation2> tmpList2 = new List<MSG_GR_DeskStation2> ();
+				List<MSG_GR_DeskStation2> filteredList = new List<MSG_GR_DeskStation2> ();
 
 				if (tmpList.Count > 0)
 				{
@@ -221,18 +218,18 @@ public class UILeiTaiList : MonoBehaviour {
 						{
 							if(mi.nAgencyID == CommonBase._MyUserInfo.uAgencyID)
 							{
-								tmpList2.Add(mi);
+								filteredList.Add(mi);
 							}
 						}
 						else
 						{
-							tmpList2.Add(mi);
+							filteredList.Add(mi);
 						}
 					}
 
-					if (tmpList2.Count > 0)
+					if (filteredList.Count > 0)
 					{
-						listSInfo = new List<MSG_GR_DeskStation2>(tmpList2);
+						listSInfo = new List<MSG_GR_DeskStation2>(filteredList);
 						
 						// 进行排序
 						SortFunc (ref listSInfo);
@@ -387,18 +384,18 @@ public class UILeiTaiList : MonoBehaviour {
 		// The digit check and conversion use the untrimmed value, so input with surrounding spaces
 		// is rejected as non-numeric.
 		char[] cs = searchInput.value.ToCharArray ();
-		bool antone = false;
+		bool hasNonDigit = false;
 		for (int i = 0; i < cs.Length; i++)
 		{
 			char c = cs[i] ;
 			if ((c >= '0') && (c <= '9'))
 				continue;
 			
-			antone = true;
+			hasNonDigit = true;
 			break;
 		}
 		
-		if (antone)
+		if (hasNonDigit)
 		{
 			Loading.Instance.ShowNoteMsg("您输入了非法数字。");
 			return ;
@@ -465,7 +462,7 @@ public class UILeiTaiList : MonoBehaviour {
 		}	
 	}
 	// 下一页
-	void OnPrePage()
+	void OnNextPage()
 	{
 		curPage++;
 		if (curPage >= maxPage)
@@ -480,7 +477,7 @@ public class UILeiTaiList : MonoBehaviour {
 	}
 
 	// 上一页
-	void OnNextPage()
+	void OnPrePage()
 	{
 		curPage--;
 		if (curPage < 0)

@@ -57,7 +57,7 @@ public class UIRegist : MonoBehaviour
 
 	#endregion
 
-	#region MyRegion
+	#region 登录界面
 
 	[NonSerialized]
 	public UIHallLogin UILoginManager;
@@ -277,7 +277,7 @@ public class UIRegist : MonoBehaviour
 		}
 		int agencyID = 0;
 
-		int.TryParse(agency, out agencyID); ;
+		int.TryParse(agency, out agencyID);
 		//发送用户名、昵称、用户密码
 		byte[] tempLoginName = CommonManager.StringToByteArray(newLoginName, 20);
 		byte[] tempNewversionnickname = CommonManager.StringToByteArray(newversionnickname, 61);
@@ -362,8 +362,7 @@ public class UIRegist : MonoBehaviour
 		}
 		else
 		{
-			string dataStr = www.text;
-			LitJson.JsonData jd = LitJson.JsonMapper.ToObject(dataStr);
+			LitJson.JsonData jd = LitJson.JsonMapper.ToObject(www.text);
 
 			string code = jd["code"].ToString();
 			string msg = jd["msg"].ToString();

@@ -196,10 +196,10 @@ public class UIRoom_ShiTou : MonoBehaviour
                 int port = (int)roomInfo.uServicePort;
 
                 Debug.Log("w服务器的IP serverIP:=" + tempAddress + "  端口 port:=" + port + " uRoomID:" + roomInfo.uRoomID);
-                ServerAddress tempPointer = new ServerAddress();
-                tempPointer.ServerIPAddress = IPAddress.Parse(tempAddress);
-                tempPointer.ServerPort = port;
-                tempAddressList.Add(tempPointer);
+                ServerAddress serverAddress = new ServerAddress();
+                serverAddress.ServerIPAddress = IPAddress.Parse(tempAddress);
+                serverAddress.ServerPort = port;
+                tempAddressList.Add(serverAddress);
             }
         }
         if (tempAddressList.Count > 0)
@@ -245,7 +245,7 @@ public class UIRoom_ShiTou : MonoBehaviour
 
     public void GetShiTouJianDaoConfig()  //摆擂界面显示的时候就发配置过来   玩家摆擂成功后就响应 手型消息 就显示胜利界面
     {
-        NetWServer.Instance.WServerSocket.SendData(102, 25, 0);
+        NetWServer.Instance.WServerSocket.SendData(NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_GET_JIANDAO_CONFIG, 0);
         Debug.Log(" GetShiTouJianDaoConfig 获取石头剪刀布的配置");
     }
 
@@ -253,7 +253,7 @@ public class UIRoom_ShiTou : MonoBehaviour
     {
         // History is cleared before the request so the list holds only records from this reply.
         ShitouJianDaobu.DataMgr.Inistance.HistoryList.Clear();
-        NetWServer.Instance.WServerSocket.SendData(102, 24, 0);  
+        NetWServer.Instance.WServerSocket.SendData(NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_GET_JIANDAO_RECORD, 0);  
     }
 
     public void GetLeiTaiList()

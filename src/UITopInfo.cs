@@ -382,8 +382,8 @@ public class UITopInfo : MonoBehaviour
         Debug.Log("  点击了家族系统 HasStartFamily:" + FamilyServer.Instance.HasStartFamily);
         // Flips the started flag on each click, so clicks alternate.
         FamilyServer.Instance.HasStartFamily = !FamilyServer.Instance.HasStartFamily;
-        SFAMILY_IPC_SHOW_FG_MAIN sFAMILY_IPC_SHOW_FG_MAIN = new SFAMILY_IPC_SHOW_FG_MAIN();
-        sFAMILY_IPC_SHOW_FG_MAIN.btShow = 1;
+        SFAMILY_IPC_SHOW_FG_MAIN showFamily = new SFAMILY_IPC_SHOW_FG_MAIN();
+        showFamily.btShow = 1;
         // Converts the button's screen point to desktop coordinates to place the family window
         // near it.
         Vector3 vect = Loading.Instance.MainCamera.WorldToScreenPoint(UIBtn_Family.gameObject.transform.position);
@@ -407,10 +407,10 @@ public class UITopInfo : MonoBehaviour
             point.x = point.x - 30;
             point.y = point.y + 30;
         }
-        sFAMILY_IPC_SHOW_FG_MAIN.iShowPosX = point.x;
-        sFAMILY_IPC_SHOW_FG_MAIN.iShowPosY = point.y;
-        Debug.Log("  iShowPosX:" + sFAMILY_IPC_SHOW_FG_MAIN.iShowPosX + "  iShowPosY:" + sFAMILY_IPC_SHOW_FG_MAIN.iShowPosY + "  vectX:" + vect.x + "  vectY:" + vect.y + " x:" + point.x + " y:" + point.y);
-        FamilyServer.Instance.SendData<SFAMILY_IPC_SHOW_FG_MAIN>(sFAMILY_IPC_SHOW_FG_MAIN, 4294901762u, 3u);
+        showFamily.iShowPosX = point.x;
+        showFamily.iShowPosY = point.y;
+        Debug.Log("  iShowPosX:" + showFamily.iShowPosX + "  iShowPosY:" + showFamily.iShowPosY + "  vectX:" + vect.x + "  vectY:" + vect.y + " x:" + point.x + " y:" + point.y);
+        FamilyServer.Instance.SendData<SFAMILY_IPC_SHOW_FG_MAIN>(showFamily, 4294901762u, 3u);
 
     }
 

@@ -141,10 +141,10 @@ public class UIVIP : MonoBehaviour
         // to prevent repeat requests until the panel is rebuilt.
         if (HallManager.RefrashVIPInfo.iVipLevel > 0)
         {
-            MSG_C_OPEN_VIP_GOLDSPREE_REQ prea = new MSG_C_OPEN_VIP_GOLDSPREE_REQ();
-            prea.iUserID = CommonBase._MyUserInfo.uiUserID;
+            MSG_C_OPEN_VIP_GOLDSPREE_REQ request = new MSG_C_OPEN_VIP_GOLDSPREE_REQ();
+            request.iUserID = CommonBase._MyUserInfo.uiUserID;
 
-            NetController.Instance.ZServerManager.ZServerSocket.SendData<MSG_C_OPEN_VIP_GOLDSPREE_REQ>(prea, (int)MessageIdentity.EClientMainID.ID_HALL, (int)MessageIdentity.EClientHallSubID.ID_C_REQ_OPEN_VIP_GOLDSPREE);
+            NetController.Instance.ZServerManager.ZServerSocket.SendData<MSG_C_OPEN_VIP_GOLDSPREE_REQ>(request, (int)MessageIdentity.EClientMainID.ID_HALL, (int)MessageIdentity.EClientHallSubID.ID_C_REQ_OPEN_VIP_GOLDSPREE);
 
             UIBtn_GoldOpen.isEnabled = false;
         }
@@ -169,9 +169,9 @@ public class UIVIP : MonoBehaviour
         // Balance is checked locally before sending; the server reply decides the actual result.
         if (CommonBase._MyUserInfo.iTreasure >= HallManager.RefrashVIPInfo.iDiamondTrearsure)
         {
-            MSG_C_OPEN_VIP_DIAMONDSPREE_REQ prea = new MSG_C_OPEN_VIP_DIAMONDSPREE_REQ();
-            prea.iUserID = CommonBase._MyUserInfo.uiUserID;
-            NetController.Instance.ZServerManager.ZServerSocket.SendData<MSG_C_OPEN_VIP_DIAMONDSPREE_REQ>(prea, (int)MessageIdentity.EClientMainID.ID_HALL, (int)MessageIdentity.EClientHallSubID.ID_C_REQ_OPEN_VIP_DIAMONDSPREE);
+            MSG_C_OPEN_VIP_DIAMONDSPREE_REQ request = new MSG_C_OPEN_VIP_DIAMONDSPREE_REQ();
+            request.iUserID = CommonBase._MyUserInfo.uiUserID;
+            NetController.Instance.ZServerManager.ZServerSocket.SendData<MSG_C_OPEN_VIP_DIAMONDSPREE_REQ>(request, (int)MessageIdentity.EClientMainID.ID_HALL, (int)MessageIdentity.EClientHallSubID.ID_C_REQ_OPEN_VIP_DIAMONDSPREE);
 
             // Disabled immediately so a second confirm cannot send a duplicate request.
             UIBtn_DiamonOpen.isEnabled = false;

@@ -52,7 +52,7 @@ public class UIZhanjiItem : MonoBehaviour {
         this.tChallenger.text = CommonManager.ByteArrayToString(info.szChallengeName);
         this.tLeiJin.text = info.nChangeMoney.ToString();
         // nTime is treated as a timestamp turned into a date and shown in local time.
-        this.tOverT.text = ShitouJianDaobu.UIFunction.CToDateTime(Convert.ToDouble(info.nTime)).ToLocalTime().ToString("yyyy/MM/dd HH:mm");
+        this.tOverT.text = UIFunction.CToDateTime(Convert.ToDouble(info.nTime)).ToLocalTime().ToString("yyyy/MM/dd HH:mm");
 
         //根据自己的id来确定数据
         if (CommonBase._MyUserInfo.uiUserID == info.nOwnerID)

@@ -6,9 +6,9 @@ using ShitouJianDaobu;
 public class UIZhanjiList : MonoBehaviour
 {
 
-    private GameObject leiTaiItemPrefab;
-    private UIScrollView letTaiListView;
-    private UIGrid leiTaiGrid;
+    private GameObject zhanJiItemPrefab;
+    private UIScrollView zhanJiListView;
+    private UIGrid zhanJiGrid;
     private GameObject btnSy;
     private GameObject btnWy;
     private GameObject btnPrePage;
@@ -16,7 +16,7 @@ public class UIZhanjiList : MonoBehaviour
     private UILabel tPageText;
 
     private List<MSG_GET_JianDao_Record> listSInfo = new List<MSG_GET_JianDao_Record>();
-    private UIZhanjiPage leiTaiPage;
+    private UIZhanjiPage zhanJiPage;
 
     private int curPage;
     private int listMaxCount;
@@ -52,9 +52,9 @@ public class UIZhanjiList : MonoBehaviour
     //界面配置
     void ConfigUI()
     {
-        this.leiTaiItemPrefab = this.transform.Find("Item_ZJ").gameObject;
-        this.letTaiListView = this.transform.Find("Scroll View").GetComponent<UIScrollView>();
-        this.leiTaiGrid = this.transform.Find("Scroll View/Grid").GetComponent<UIGrid>();
+        this.zhanJiItemPrefab = this.transform.Find("Item_ZJ").gameObject;
+        this.zhanJiListView = this.transform.Find("Scroll View").GetComponent<UIScrollView>();
+        this.zhanJiGrid = this.transform.Find("Scroll View/Grid").GetComponent<UIGrid>();
         this.btnSy = this.transform.Find("Button_SY").gameObject;
         this.btnWy = this.transform.Find("Button_WY").gameObject;
         this.btnPrePage = this.transform.Find("Button_PageUp").gameObject;
@@ -67,34 +67,32 @@ public class UIZhanjiList : MonoBehaviour
     {
         EventDelegate.Add(this.btnSy.GetComponent<UIButton>().onClick, this.OnSy);
         EventDelegate.Add(this.btnWy.GetComponent<UIButton>().onClick, this.OnWy);
-        // Button names are swapped against handler names: PageUp calls OnNextPage, which goes back
-        // one page, and PageDown calls OnPrePage, which goes forward one page.
-        EventDelegate.Add(this.btnPrePage.GetComponent<UIButton>().onClick, this.OnNextPage);
-        EventDelegate.Add(this.btnNextPage.GetComponent<UIButton>().onClick, this.OnPrePage);
+        EventDelegate.Add(this.btnPrePage.GetComponent<UIButton>().onClick, this.OnPrePage);
+        EventDelegate.Add(this.btnNextPage.GetComponent<UIButton>().onClick, this.OnNextPage);
     }
 
     //初始化page
     void InitPageItems()
     {
-        this.leiTaiPage = new UIZhanjiPage();
+        this.zhanJiPage = new UIZhanjiPage();
 
-        this.leiTaiItemPrefab.gameObject.SetActive(false);
+        this.zhanJiItemPrefab.gameObject.SetActive(false);
         this.tPageText.text = "0/0";
 
         // Eight item slots are made once and reused for every page; this count must match the 8
         // records per page used in paging.
         for (int i = 0; i < 8; i++)
         {
-            UIFunction.InstantiateGo(this.leiTaiItemPrefab, ini =>
+            UIFunction.InstantiateGo(this.zhanJiItemPrefab, ini =>
             {
                 var it = ini as GameObject;
-                it.transform.parent = this.leiTaiGrid.transform;
+                it.transform.parent = this.zhanJiGrid.transform;
                 it.transform.localPosition = Vector3.zero;
                 it.transform.localScale = Vector3.one;
                 it.SetActive(true);
 
                 var itsc = it.AddComponent<UIZhanjiItem>();
-                leiTaiPage.AddItem(itsc);
+                zhanJiPage.AddItem(itsc);
 
 
                 // Each item stays hidden until RefreshPage gives it a record.
@@ -103,7 +101,7 @@ public class UIZhanjiList : MonoBehaviour
             });
         }
 
-        this.leiTaiGrid.Reposition();
+        this.zhanJiGrid.Reposition();
     }
 
     #region 刷新界面数据
@@ -112,18 +110,18 @@ public class UIZhanjiList : MonoBehaviour
     public void RefreshSInfo()
     {
         this.listSInfo = DataMgr.Inistance.HistoryList;
-        var num = listSInfo.Count;
-        this.listMaxCount = num;
+        var count = listSInfo.Count;
+        this.listMaxCount = count;
 
         var page = 0;
         // Ceiling division: 17 records give 3 pages, 16 give 2, 0 gives 0.
-        if (num % 8 == 0)
+        if (count % 8 == 0)
         {
-            page = num / 8;
+            page = count / 8;
         }
         else
         {
-            page = num / 8 + 1;
+            page = count / 8 + 1;
         }
 
         this.maxPage = page;
@@ -156,7 +154,7 @@ public class UIZhanjiList : MonoBehaviour
         {
             listinfo.Add(this.listSInfo[st]);
         }
-        this.leiTaiPage.RefreshPage(listinfo);
+        this.zhanJiPage.RefreshPage(listinfo);
     }
 
     #endregion
@@ -177,7 +175,7 @@ public class UIZhanjiList : MonoBehaviour
     }
 
     //下一页
-    void OnPrePage()
+    void OnNextPage()
     {
         this.curPage++;
         if (this.curPage >= this.maxPage)
@@ -188,7 +186,7 @@ public class UIZhanjiList : MonoBehaviour
     }
 
     //上一页
-    void OnNextPage()
+    void OnPrePage()
     {
         this.curPage--;
         if (this.curPage < 0)
