@@ -25,10 +25,10 @@ namespace StandIn
         public void Send(uint main, uint assistant, uint handleCode = 0, byte[] body = null)
         {
             body = body ?? new byte[0];
-            NetMessageHead head = new NetMessageHead { dwMessageSize = (uint)(24 + body.Length), dwMainID = main, dwAssistantID = assistant, dwHandleCode = handleCode };
-            byte[] frame = new byte[24 + body.Length];
+            NetMessageHead head = new NetMessageHead { dwMessageSize = (uint)(NetConstDefine.kNetMessageHeadLength + body.Length), dwMainID = main, dwAssistantID = assistant, dwHandleCode = handleCode };
+            byte[] frame = new byte[NetConstDefine.kNetMessageHeadLength + body.Length];
             DataParse.StructToBytes(head).CopyTo(frame, 0);
-            body.CopyTo(frame, 24);
+            body.CopyTo(frame, NetConstDefine.kNetMessageHeadLength);
             try
             {
                 Socket.Send(frame);
@@ -128,14 +128,14 @@ namespace StandIn
                     pending.Write(buffer, 0, count);
                     byte[] data = pending.ToArray();
                     int offset = 0;
-                    while (data.Length - offset >= 24)
+                    while (data.Length - offset >= NetConstDefine.kNetMessageHeadLength)
                     {
                         int size = (int)BitConverter.ToUInt32(data, offset);
-                        if (size < 24) throw new InvalidDataException("bad size " + size);
+                        if (size < NetConstDefine.kNetMessageHeadLength) throw new InvalidDataException("bad size " + size);
                         if (data.Length - offset < size) break;
-                        byte[] body = new byte[size - 24];
-                        Array.Copy(data, offset + 24, body, 0, body.Length);
-                        NetMessageHead head = DataParse.BytesToStruct<NetMessageHead>(data.Skip(offset).Take(24).ToArray());
+                        byte[] body = new byte[size - NetConstDefine.kNetMessageHeadLength];
+                        Array.Copy(data, offset + NetConstDefine.kNetMessageHeadLength, body, 0, body.Length);
+                        NetMessageHead head = DataParse.BytesToStruct<NetMessageHead>(data.Skip(offset).Take(NetConstDefine.kNetMessageHeadLength).ToArray());
                         offset += size;
                         lock (sync)
                         {

@@ -44,21 +44,21 @@ namespace StandIn
             if (user == null || client.Room.Game != ConfigInfo.ShiTouJianDaoBuGameID) return false;
             switch ((head.dwMainID, head.dwAssistantID))
             {
-                case (102, 25):    //config, then the arenas of the room
+                case (NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_GET_JIANDAO_CONFIG):    //config, then the arenas of the room
                     ArenaConfig config = Data.Arena;
-                    client.SendStruct(102, 25, new sJianDaoConfig { nMaxMoney = config.MaxMoney, nMinMoney = config.MinMoney, nMaxCount = config.MaxCount, nTax = config.Tax, nLifeTime = config.LifeTime });
+                    client.SendStruct(NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_GET_JIANDAO_CONFIG, new sJianDaoConfig { nMaxMoney = config.MaxMoney, nMinMoney = config.MinMoney, nMaxCount = config.MaxCount, nTax = config.Tax, nLifeTime = config.LifeTime });
                     client.Send(NetConstDefine.MDM_GR_INFO, NetConstDefine.ASS_GR_LOGON_SUCCESS, 0, Join(Arenas.Where(a => a.Room == client.Room).Select(a => DataParse.StructToBytes(StationOf(a))).ToArray()));
                     return true;
-                case (102, 20):
+                case (NetConstDefine.MDM_GR_USER_ACTION, 20):
                     CreateArena(client, DataParse.BytesToStruct<MSG_CGR_CREATE_DESK>(body));
                     return true;
-                case (102, 21):
+                case (NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_OUT_DESK):
                     DissolveArena(client, DataParse.BytesToStruct<MSG_GR_DEL_CRTEATE_DESK>(body).bDeskNo);
                     return true;
-                case (102, 24):
+                case (NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_GET_JIANDAO_RECORD):
                     SendArenaRecords(client);
                     return true;
-                case (102, 2):    //a challenge: refused here, else seated by the room core
+                case (NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_GR_USER_SIT):    //a challenge: refused here, else seated by the room core
                     return !Challenge(user, DataParse.BytesToStruct<MSG_GR_S_UserSit>(body));
                 case (180, 10):    //the challenger's hand, once the round has begun
                     Arena arena = Arenas.FirstOrDefault(a => a.Room == client.Room && a.Desk == user.Desk);
@@ -100,7 +100,7 @@ namespace StandIn
             int desk = Enumerable.Range(0, (int)client.Room.Desks).FirstOrDefault(d => !Arenas.Any(a => a.Room == client.Room && a.Desk == d) && !UsersOf(client.Room).Any(u => u.Desk == d), -1);
             uint code = create.nMoney < config.MinMoney || create.nMoney > config.MaxMoney || create.nRet < 1 || create.nRet > 3 ? 3u
                 : create.nMoney > user.Money ? 1u : desk < 0 ? 2u : 0u;
-            client.Send(102, 22, code);
+            client.Send(NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_CHUANGJIAN_DESK, code);
             if (code != 0) return;
             user.Money -= create.nMoney;
             Arena arena = new Arena
@@ -119,7 +119,7 @@ namespace StandIn
             uint refusal = arena == null || arena.Owner != client.User ? 1u : Players(client.Room, desk).Count > 0 ? 2u : 0u;
             if (refusal != 0)
             {
-                client.Send(102, NetConstDefine.ASS_DELETE_DESK, refusal);
+                client.Send(NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_DELETE_DESK, refusal);
                 return;
             }
             arena.Owner.Money += arena.Money;
@@ -130,7 +130,7 @@ namespace StandIn
         void RemoveArena(Arena arena)
         {
             Arenas.Remove(arena);
-            SendRoom(arena.Room, 102, NetConstDefine.ASS_OUT_DESK, 0, DataParse.StructToBytes(new MSG_GR_DEL_CRTEATE_DESK { bDeskNo = arena.Desk }));
+            SendRoom(arena.Room, NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_OUT_DESK, 0, DataParse.StructToBytes(new MSG_GR_DEL_CRTEATE_DESK { bDeskNo = arena.Desk }));
         }
 
         /// <summary>Checks a challenge (102/2); false refuses it with a sit result code (102/8).</summary>
@@ -141,7 +141,7 @@ namespace StandIn
                 : arena.Password != Text(sit.szPassword) ? ERR_GR_SIT_RESULTS.PassError
                 : user.User.Money < arena.Money ? ERR_GR_SIT_RESULTS.LowerWalletMoney : ERR_GR_SIT_RESULTS.Success;
             if (refusal == ERR_GR_SIT_RESULTS.Success) return true;
-            user.Client.Send(102, NetConstDefine.ASS_GR_GET_USER_INFO, (uint)refusal);
+            user.Client.Send(NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_GR_GET_USER_INFO, (uint)refusal);
             return false;
         }
 
@@ -179,7 +179,7 @@ namespace StandIn
             for (int i = 0; i == 0 || i < mine.Count; i += 10)
             {
                 List<MSG_GET_JianDao_Record> part = mine.Skip(i).Take(10).ToList();
-                client.Send(102, NetConstDefine.ASS_GET_JIANDAO_RECORD, i + 10 >= mine.Count ? 2u : 1u, Counted(part));
+                client.Send(NetConstDefine.MDM_GR_USER_ACTION, NetConstDefine.ASS_GET_JIANDAO_RECORD, i + 10 >= mine.Count ? 2u : 1u, Counted(part));
             }
         }
     }

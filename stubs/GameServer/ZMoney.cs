@@ -130,14 +130,14 @@ namespace StandIn
                 : money + tax > user.Bank ? 5u : 0u;
             if (code != 0)
             {
-                client.Send(16777218, 21, code);
+                client.Send(16777218, MSG.ZServerPHPType.CMD_GR_BANK_MONEY_TRANS, code);
                 return;
             }
             user.Bank -= (int)money + tax;
             dest.Money += (int)money;
             MSG_TRANS_MONEY_RES res = new MSG_TRANS_MONEY_RES { iUserID = user.Id, iDestUserID = dest.Id, szSrcName = Bytes(user.Name, 61), szDestName = Bytes(dest.Name, 61), uMoney = money, iTranTax = tax };
-            client.SendStruct(16777218, 21, res);
-            foreach (Client other in ZClients.Where(c => c.User == dest)) other.SendStruct(16777218, 21, res);
+            client.SendStruct(16777218, MSG.ZServerPHPType.CMD_GR_BANK_MONEY_TRANS, res);
+            foreach (Client other in ZClients.Where(c => c.User == dest)) other.SendStruct(16777218, MSG.ZServerPHPType.CMD_GR_BANK_MONEY_TRANS, res);
         }
 
         void UnlockGift(Client client, MSG_C_UNLOCK_GIVE_MONEY msg)
@@ -146,13 +146,13 @@ namespace StandIn
             uint code = msg.iUnlockMoneyCnt <= 0 ? 1u : msg.iUnlockMoneyCnt > user.UnlockGiveMoney ? 2u : 0u;
             if (code != 0)
             {
-                client.Send(16777218, 23, code);
+                client.Send(16777218, MSG.ZServerPHPType.CMD_GR_UNLOCK_GIVE_MONEY, code);
                 return;
             }
             user.UnlockGiveMoney -= msg.iUnlockMoneyCnt;
             user.GiveMoney -= msg.iUnlockMoneyCnt;
             user.Money += msg.iUnlockMoneyCnt;
-            client.SendStruct(16777218, 23, new MSG_S_UNLOCK_GIVE_MONEY { iUserID = user.Id, iTotalGiveMoney = user.GiveMoney, iUnlockGiveMoney = user.UnlockGiveMoney, iWalletMoney = user.Money });
+            client.SendStruct(16777218, MSG.ZServerPHPType.CMD_GR_UNLOCK_GIVE_MONEY, new MSG_S_UNLOCK_GIVE_MONEY { iUserID = user.Id, iTotalGiveMoney = user.GiveMoney, iUnlockGiveMoney = user.UnlockGiveMoney, iWalletMoney = user.Money });
         }
         #endregion
 

@@ -15,9 +15,9 @@ namespace StandIn
                     if (head.dwAssistantID == 1) Logon(client, DataParse.BytesToStruct<MSG_GP_S_LogonByNameStruct>(body));
                     else if (head.dwAssistantID == 11) Register(client, DataParse.BytesToStruct<MSG_C_REG_QUICK>(body));
                     break;
-                case 101:
-                    if (head.dwAssistantID == 1) SendGameList(client);
-                    else if (head.dwAssistantID == 3) SendRoomList(client, DataParse.BytesToStruct<MSG_GP_GETROOMList1>(body).sItem.uNameID);
+                case mellevia.MSGID.List:
+                    if (head.dwAssistantID == mellevia.MSGID.Kind) SendGameList(client);
+                    else if (head.dwAssistantID == mellevia.MSGID.Page) SendRoomList(client, DataParse.BytesToStruct<MSG_GP_GETROOMList1>(body).sItem.uNameID);
                     break;
                 default:
                     if (client.User != null) HandleZUser(client, head, body);
@@ -115,14 +115,14 @@ namespace StandIn
                 szGameName = Bytes(g.Name, 61),
                 szGameProcess = Bytes(g.Id + ".exe", 31),
             })).ToList();
-            client.Send(101, 1, 10, Join(games.ToArray()));     //handle code 10: the last part
+            client.Send(mellevia.MSGID.List, mellevia.MSGID.Kind, 10, Join(games.ToArray()));     //handle code 10: the last part
         }
 
         void SendRoomList(Client client, uint gameID)
         {
             MSG_GP_SR_GetRoomStruct head = new MSG_GP_SR_GetRoomStruct { uKindID = 1, uNameID = gameID };
             List<byte[]> rooms = Data.Rooms.Where(r => r.Game == gameID).Select(r => DataParse.StructToBytes(RoomOf(r))).ToList();
-            client.Send(101, 3, 0, Join(new[] { DataParse.StructToBytes(head) }.Concat(rooms).ToArray()));
+            client.Send(mellevia.MSGID.List, mellevia.MSGID.Server, 0, Join(new[] { DataParse.StructToBytes(head) }.Concat(rooms).ToArray()));
         }
 
         ComRoomInfo RoomOf(Room room)

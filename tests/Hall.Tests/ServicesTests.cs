@@ -4,7 +4,7 @@ using System.Threading;
 using StandIn;
 using Xunit;
 
-// Jobs 5 and 14-18: web pages, notices, marquee and mail, disconnect settlement, prize wheel,
+// Web pages, notices, marquee and mail, disconnect settlement, prize wheel,
 // ranking and motto.
 public class ServicesTests
 {
@@ -29,9 +29,9 @@ public class ServicesTests
         {
             run.Do("click " + button);
             string line = run.WaitFor("%2f" + page + "%2f");
-            Match member = Regex.Match(line, "^OpenURL: " + Regex.Escape(web) + @"/client/weblogin\.ashx\?userid=1001&token=(\S+)&url=" + Regex.Escape(escaped + "%2f" + page + "%2f") + "$");
-            Assert.True(member.Success, line);
-            return member.Groups[1].Value;
+            Match match = Regex.Match(line, "^OpenURL: " + Regex.Escape(web) + @"/client/weblogin\.ashx\?userid=1001&token=(\S+)&url=" + Regex.Escape(escaped + "%2f" + page + "%2f") + "$");
+            Assert.True(match.Success, line);
+            return match.Groups[1].Value;
         }).ToArray();
         Assert.Single(tokens.Distinct());
     }
