@@ -551,7 +551,6 @@ public class CommonManager
             StreamReader reader = new StreamReader(fs, Encoding.GetEncoding("GBK"), true);
             //Encoding.GetEncoding("GBK") 不能用在IOS上
             string xmlDates = reader.ReadToEnd();
-            fs.Close();
             return xmlDates;
         }
     }
